@@ -1,0 +1,49 @@
+using MediatR;
+using Ebys.Application.DTOs;
+using Ebys.Domain.Entities;
+using ProjectRepositoryEntity = Ebys.Domain.Entities.UserProxy;
+using Ebys.Application.InterfaceAdapters.Repositories;
+using Ebys.Application.InterfaceAdapters.Requests;
+
+namespace Ebys.Application.InterfaceAdapters.Queries
+{
+    /// <summary>
+    /// Lists proxies where the user is on either side, sorted by a validated field name, without
+    /// paging.
+    /// </summary>
+    public class GetUserProxiesSortedQueryHandler(
+    IGenericRepository<ProjectRepositoryEntity> generic
+) : IRequestHandler<GetUserProxiesSortedQuery, List<UserProxyListDto>>
+    {
+        public async Task<List<UserProxyListDto>> Handle(GetUserProxiesSortedQuery request, CancellationToken cancellationToken)
+        {
+            // Proxies where the user is either the delegator or the delegatee
+            System.Linq.Expressions.Expression<Func<ProjectRepositoryEntity, bool>>? predicate = x => x.DelegatorUserId == request.UserId || x.DelegateeUserId == request.UserId;
+
+            var proxies = await generic.GetListByPropertySortedAsync(
+                predicate: predicate,
+                includeProperties: "DelegatorUser,DelegateeUser,ApprovalDocument",
+                sortField: request.SortField,
+                sortOrder: request.SortOrder,
+                cancellationToken: cancellationToken);
+
+            // Missing related users show as "Unknown" rather than failing the mapping.
+            return proxies.Select(p => new UserProxyListDto(
+                p.Id,
+                p.DelegatorUser?.FullName ?? "Unknown",
+                p.DelegateeUser?.FullName ?? "Unknown",
+                p.DelegateeUser?.Title,
+                p.StartDate,
+                p.EndDate,
+                p.Reason,
+                p.InboxAccessType,
+                p.IsApproved,
+                p.IsActive,
+                p.ApprovalDocumentId)
+            {
+                DelegateeUserId = p.DelegateeUserId,
+                DelegatedUserPositionId = p.DelegatedUserPositionId
+            }).ToList();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Ebys.Domain.Enums;
+
+/// <summary>
+/// Values start at one, so zero stands for no action selected.
+/// </summary>
+public enum AutomationActionType
+{
+    ApplyApprovalFlowPreset = 1,
+    ApplyDistributionPlanPreset = 2,
+    ApplyComposePreset = 3,
+    ApplyContentTemplate = 4,
+    SendEmailNotification = 5,
+    SendSmsNotification = 6,
+    SendInAppNotification = 7,
+    CreateIncomingRoute = 8
+}

@@ -1,0 +1,21 @@
+namespace Ebys.Domain.Enums;
+
+/// <summary>
+/// Starts at one, and each member has an explicit number, so adding one at the end leaves the rest
+/// unchanged.
+/// </summary>
+public enum DocumentWorkflowActionType
+{
+    Created = 1,
+    SentForApproval = 2,
+    Approved = 3,
+    Rejected = 4,
+    Forwarded = 5,
+    Cancelled = 6,
+    Returned = 7,
+    Withdrawn = 8,
+    PhysicalPrinted = 9,
+    AwaitingWetSignature = 10,
+    WetSignatureCompleted = 11,
+    Filed = 12
+}
