@@ -9,5 +9,6 @@ public enum ArchiveJobStatus
     Processing = 1,
     Completed = 2,
     Failed = 3,
-    Cancelled = 4
+    Cancelled = 4,
+    Pending = Queued
 }

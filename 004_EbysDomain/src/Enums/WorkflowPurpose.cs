@@ -7,5 +7,6 @@ public enum WorkflowPurpose
 {
     GeneralDocument = 0,
     AdditionalPositionAssignment = 1,
-    ProxyAssignment = 2
+    ProxyAssignment = 2,
+    GorevAtama = GeneralDocument
 }

@@ -8,5 +8,6 @@ public enum WorkflowStepTargetType
     User = 0,
     UserPosition = 1,
     OrganizationPosition = 2,
-    RelativeManager = 3
+    RelativeManager = 3,
+    DirectUser = User
 }

@@ -1,0 +1,5 @@
+namespace Ebys.Domain.Entities.Archive;
+
+public class ArchiveDocumentType : BaseEntity
+{
+}

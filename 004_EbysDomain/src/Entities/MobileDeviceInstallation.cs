@@ -1,0 +1,5 @@
+namespace Ebys.Domain.Entities;
+
+public class MobileDeviceInstallation : BaseEntity
+{
+}
