@@ -7,6 +7,8 @@ namespace Ebys.Application.DTOs;
 /// <summary>
 /// DocumentDto.
 /// </summary>
+// Repeat of DocumentDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record DocumentDto(
     Guid Id,
     string DocumentNo,
@@ -35,6 +37,7 @@ public record DocumentDto(
     DateTime CreatedDate,
     DateTime? LastModifiedDate,
     byte[] RowVersion);
+#endif
 
 /// <summary>
 /// Document listesi için kısa format.
@@ -57,6 +60,8 @@ public record DocumentListDto(
 /// <summary>
 /// CreateDocumentDto.
 /// </summary>
+// Repeat of CreateDocumentDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record CreateDocumentDto(
     string Title,
     string? Subject,
@@ -73,6 +78,7 @@ public record CreateDocumentDto(
     bool IsFromArchive,
     string? ArchiveCategory,
     int? ArchiveRetentionYears);
+#endif
 
 /// <summary>
 /// UpdateDocumentDto.
@@ -212,6 +218,8 @@ public record GenerateDocumentNumberDto(
 /// <summary>
 /// DocumentVersionDto.
 /// </summary>
+// Repeat of DocumentVersionDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record DocumentVersionDto(
     Guid Id,
     int VersionNo,
@@ -223,6 +231,7 @@ public record DocumentVersionDto(
     Ebys.Domain.Enums.AccessibilityStatus AccessibilityStatus,
     string? ChangeSummary,
     DateTime CreatedDate);
+#endif
 
 // --- Onay ---
 
@@ -296,6 +305,8 @@ public record CreateDocumentRelationDto(
 /// <summary>
 /// DocumentAttachmentDto.
 /// </summary>
+// Repeat of DocumentAttachmentDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record DocumentAttachmentDto(
     Guid Id,
     int SortOrder,
@@ -307,6 +318,7 @@ public record DocumentAttachmentDto(
     System.Nullable<long> FileSize,
     Ebys.Domain.Enums.AccessibilityStatus AccessibilityStatus,
     DateTime CreatedDate);
+#endif
 
 /// <summary>
 /// CreateDocumentAttachmentDto.
@@ -324,6 +336,8 @@ public record CreateDocumentAttachmentDto(
 /// <summary>
 /// DocumentReviewDto.
 /// </summary>
+// Repeat of DocumentReviewDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record DocumentReviewDto(
     Guid Id,
     int ReviewNumber,
@@ -336,6 +350,7 @@ public record DocumentReviewDto(
     string? CorrectionNotes,
     DateTime? CompletedDate,
     DateTime CreatedDate);
+#endif
 
 // --- Uygunluk Denetimi ---
 

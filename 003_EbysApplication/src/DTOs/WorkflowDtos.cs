@@ -47,6 +47,8 @@ public record SignatoryRejectRequest(string? Reason);
 
 public record WorkDocumentRoutingRequest(string? Note = null);
 
+// Repeat of WorkflowReturnTargetDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record WorkflowReturnTargetDto(
     Guid UserId,
     string UserName,
@@ -54,11 +56,14 @@ public record WorkflowReturnTargetDto(
     string RoleLabel,
     bool IsDirectSource,
     bool IsPreviousOwner);
+#endif
 
 public record ForwardWorkDocumentRequest(Guid WorkDocumentId, Guid TargetUserId, string? Note = null);
 
 public record ReturnWorkDocumentRequest(Guid WorkDocumentId, Guid TargetUserId, string? Note = null);
 
+// Repeat of DocumentReviewDto; the copy in its own file is the one its callers fit, so this one stays out of the build.
+#if EBYS_REPEATED_DTO
 public record DocumentReviewDto
 {
     public DocumentDto Document { get; init; } = null!;
@@ -77,3 +82,4 @@ public record DocumentReviewDto
     public bool CanForwardToPrevious { get; init; }
     public IReadOnlyList<WorkflowReturnTargetDto> ReturnTargets { get; init; } = Array.Empty<WorkflowReturnTargetDto>();
 }
+#endif

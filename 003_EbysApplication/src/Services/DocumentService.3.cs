@@ -34,6 +34,8 @@ public partial class DocumentService : IDocumentService
         document.IncomingDeliveryChannelOther = null;
     }
 
+    // Repeat of SaveSignatoriesAsync in DocumentService.7.cs, which also records the position snapshots; kept out of the build.
+#if EBYS_REPEATED_MEMBER
     private async Task SaveSignatoriesAsync(Guid documentId, IEnumerable<CreateDocumentSignatoryDto>? items, string by)
     {
         int order = 1;
@@ -55,6 +57,7 @@ public partial class DocumentService : IDocumentService
             order++;
         }
     }
+#endif
 
     private async Task EnsurePositionResourceAccessAsync(CreateDocumentDto dto, Guid? userPositionId)
     {

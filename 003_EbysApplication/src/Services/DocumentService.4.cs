@@ -15,6 +15,8 @@ namespace Ebys.Application.Services;
 
 public partial class DocumentService : IDocumentService
 {
+    // Repeat of GenerateUniqueVerificationCodeAsync in DocumentService.3.cs, which bounds its tries; kept out of the build.
+#if EBYS_REPEATED_MEMBER
     private async Task<string> GenerateUniqueVerificationCodeAsync()
     {
         while (true)
@@ -29,6 +31,7 @@ public partial class DocumentService : IDocumentService
                 return code;
         }
     }
+#endif
 
     private static DocumentDto MapToDto(
         Document document,

@@ -11,7 +11,7 @@ namespace Ebys.Application.Services
 {
     public partial class WorkflowService : IWorkflowService
     {
-        public async Task<DocumentDto> ReviewSignatoryAsync(DocumentReviewSignatoryDto dto, Guid performedByUserId, Guid? performedBy)
+        public async Task<DocumentDto> ProcessActionAsync(WorkflowActionDto dto, Guid performedByUserId, string performedBy)
         {
             var signatory = await _uow.DocumentSignatories.GetByIdAsync(dto.SignatoryId) ?? throw new InvalidOperationException("İmzacı kaydı bulunamadı.");
             if (signatory.UserId != performedByUserId)

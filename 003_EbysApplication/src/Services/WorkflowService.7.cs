@@ -60,7 +60,7 @@ namespace Ebys.Application.Services
         /// True only for the owner of an in-progress document on which nobody has acted yet; any
         /// missing document, other user or other status gives false.
         /// </summary>
-        public async Task<bool> CanManuallyEndDocumentProcessAsync(Guid documentId, Guid performedByUserId)
+        public async Task<bool> CanWithdrawDocumentAsync(Guid documentId, Guid performedByUserId)
         {
             var doc = await _uow.Documents.GetByIdAsync(documentId);
 

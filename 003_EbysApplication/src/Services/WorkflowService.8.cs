@@ -11,7 +11,7 @@ public partial class WorkflowService : IWorkflowService
     /// Merges three sources: owned documents, signatory decisions and workflow actions. The result
     /// is sorted newest first.
     /// </summary>
-    public async Task<IEnumerable<ProcessedDocumentItemDto>> GetMyProcessedDocumentsAsync(Guid userId)
+    public async Task<IEnumerable<ProcessedDocumentItemDto>> GetProcessedItemsAsync(Guid userId)
     {
         var result = new List<ProcessedDocumentItemDto>();
 

@@ -7,5 +7,6 @@ public enum NetworkAccessScope
 {
     All = 1,
     Web = 2,
-    Mobile = 3
+    Mobile = 3,
+    Both = All
 }

@@ -6,5 +6,7 @@ namespace Ebys.Domain.Enums;
 public enum PermissionScope
 {
     Account = 0,
-    Position = 1
+    Position = 1,
+    Tenant = 2,
+    Global = 3
 }

@@ -2,6 +2,7 @@ using MediatR;
 using Ebys.Application.DTOs;
 using Ebys.Domain.Entities;
 using UserProxyRepositoryEntity = Ebys.Domain.Entities.UserProxy;
+using Ebys.Application.Common.Wrappers;
 using Ebys.Application.InterfaceAdapters.Repositories;
 using Ebys.Application.InterfaceAdapters.Requests;
 

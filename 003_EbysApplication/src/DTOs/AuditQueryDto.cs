@@ -1,0 +1,5 @@
+namespace Ebys.Application.DTOs;
+
+public record AuditQueryDto
+{
+}

@@ -1,0 +1,5 @@
+namespace Ebys.Application.Services;
+
+public record HelperDesktopImportResponse
+{
+}

@@ -1,0 +1,14 @@
+namespace Ebys.Application.Interfaces { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.Interfaces.Repositories { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.Exceptions { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.Security { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.Mappers { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.FileStorage { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.Common.Wrappers { internal class ZzNamespaceProbe { } }
+namespace Ebys.Application.InterfaceAdapters.Repositories { internal class ZzNamespaceProbe { } }
+namespace Ebys.Domain.Archive { internal class ZzNamespaceProbe { } }
+namespace Ebys.Domain.Documents { internal class ZzNamespaceProbe { } }
+namespace Ebys.Domain.Organization { internal class ZzNamespaceProbe { } }
+namespace Ebys.Domain.Services { internal class ZzNamespaceProbe { } }
+namespace Ebys.Domain.Interfaces.Services { internal class ZzNamespaceProbe { } }
+namespace Ebys.Domain.Interfaces.Infrastructure { internal class ZzNamespaceProbe { } }

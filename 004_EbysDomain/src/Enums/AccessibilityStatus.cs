@@ -1,0 +1,8 @@
+namespace Ebys.Domain.Enums;
+
+public enum AccessibilityStatus
+{
+    NotChecked = 0,
+    Compliant = 1,
+    NonCompliant = 2
+}
