@@ -13,6 +13,10 @@ public class DocumentInterest : BaseEntity
     public int Order { get; set; } = 1;
     public Guid? RelatedDocumentId { get; set; }
     public Guid? InterestAttachmentId { get; set; }
+    /// <summary>
+    /// Other name for Text.
+    /// </summary>
+    public string DisplayText => Text;
 
     // Navigation
     public Document Document { get; set; } = null!;

@@ -1,5 +1,12 @@
 namespace Ebys.Domain.Entities;
 
+/// <summary>
+/// Görev: a position name users and organization positions carry.
+/// </summary>
 public class Position : BaseEntity
 {
+    public string Name { get; set; } = string.Empty;
+
+    public ICollection<User> Users { get; set; } = new List<User>();
+    public ICollection<OrganizationPosition> OrganizationPositions { get; set; } = new List<OrganizationPosition>();
 }

@@ -10,7 +10,8 @@ public enum SettingCategory
     ESign = 2,
     FileStorage = 3,
     Security = 4,
-    Integration = 5
+    Integration = 5,
+    System = General
 }
 
 /// <summary>

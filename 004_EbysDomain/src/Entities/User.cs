@@ -21,6 +21,10 @@ public class User : BaseEntity
     public string? ProfilePhotoPath { get; set; }
 
     public DateTime? ProfilePhotoUpdatedAtUtc { get; set; }
+    /// <summary>
+    /// Reference of the user in an outside identity system; null when there is none.
+    /// </summary>
+    public string? IdentityReferenceId { get; set; }
 
     // ── Kurumsal görev bilgileri ─────────────────────────────────────────
     public Guid? TitleId { get; set; }

@@ -28,6 +28,19 @@ public class UserProxy : BaseEntity
     /// </summary>
     public bool IsApproved { get; set; }
     public string Reason { get; set; } = string.Empty;
+    public Guid? ApprovedByUserId { get; set; }
+    public DateTime? ApprovalDate { get; set; }
+    /// <summary>
+    /// Cleared to deactivate a proxy; only active, approved proxies take effect.
+    /// </summary>
+    public bool IsActive { get; set; } = true;
+    public bool IsSystemProxy { get; set; }
+
+    /// <summary>
+    /// Other names for existing members; read-only, so they are not stored twice.
+    /// </summary>
+    public Guid? DelegatorPositionId => DelegatedUserPositionId;
+    public DateTime? LastUpdatedDate => UpdatedDate;
 
     public User DelegatorUser { get; set; } = null!;
     public User DelegateeUser { get; set; } = null!;

@@ -9,5 +9,8 @@ public enum ArchiveDocumentSourceType
     Scanned = 1,
     Uploaded = 2,
     Imported = 3,
-    Generated = 4
+    Generated = 4,
+    ManualScan = Scanned,
+    ManualNative = Uploaded,
+    New = Uploaded
 }

@@ -11,5 +11,9 @@ public enum ArchiveDocumentStatus
     RetentionExpired = 3,
     DispositionCandidate = 4,
     PendingDestructionApproval = 5,
-    Destroyed = 6
+    Destroyed = 6,
+    Published = Active,
+    RetentionDueForReview = RetentionExpired,
+    ArchiveCandidate = DispositionCandidate,
+    DestructionPending = PendingDestructionApproval
 }

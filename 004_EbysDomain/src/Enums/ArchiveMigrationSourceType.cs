@@ -7,5 +7,6 @@ public enum ArchiveMigrationSourceType
 {
     DocumentFolder = 0,
     DynamicSchema = 1,
-    DocumentMetadata = 2
+    DocumentMetadata = 2,
+    Folder = DocumentFolder
 }

@@ -20,5 +20,16 @@ public enum ArchivePermission
     /// <summary>
     /// All is View through Manage ORed together, bits 0 to 9, which is 1023.
     /// </summary>
-    All = View | AddDocument | EditDocument | DeleteDocument | EditMetadata | ChangeDocumentType | Download | Move | Share | Manage
+    All = View | AddDocument | EditDocument | DeleteDocument | EditMetadata | ChangeDocumentType | Download | Move | Share | Manage,
+    UpdateFolder = 1 << 10,
+    BulkOperate = 1 << 11,
+    ApproveDestruction = 1 << 12,
+    /// <summary>
+    /// Every bit, including those added after All.
+    /// </summary>
+    FullControl = All | UpdateFolder | BulkOperate | ApproveDestruction,
+    Read = View,
+    CreateDocument = AddDocument,
+    Delete = DeleteDocument,
+    ManagePermissions = Manage
 }

@@ -7,5 +7,6 @@ public enum ArchiveResourceType
 {
     FolderGroup = 0,
     Folder = 1,
-    Document = 2
+    Document = 2,
+    Group = FolderGroup
 }

@@ -8,5 +8,8 @@ public enum ArchiveRetentionTriggerType
     CreatedDate = 0,
     DocumentDate = 1,
     FolderClosedDate = 2,
-    Manual = 3
+    Manual = 3,
+    DocumentCreated = CreatedDate,
+    FolderClosed = FolderClosedDate,
+    ManualTrigger = Manual
 }

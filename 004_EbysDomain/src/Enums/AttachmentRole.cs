@@ -6,5 +6,6 @@ namespace Ebys.Domain.Enums;
 public enum AttachmentRole
 {
     Supplementary = 1,
-    MainDocument = 2
+    MainDocument = 2,
+    Main = MainDocument
 }

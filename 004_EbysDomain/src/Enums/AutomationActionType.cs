@@ -12,5 +12,14 @@ public enum AutomationActionType
     SendEmailNotification = 5,
     SendSmsNotification = 6,
     SendInAppNotification = 7,
-    CreateIncomingRoute = 8
+    CreateIncomingRoute = 8,
+    ApplyApprovalPreset = ApplyApprovalFlowPreset,
+    ApprovalFlow = ApplyApprovalFlowPreset,
+    ApplyDistributionPreset = ApplyDistributionPlanPreset,
+    Distribution = ApplyDistributionPlanPreset,
+    DocumentCompose = ApplyComposePreset,
+    Template = ApplyContentTemplate,
+    SendEmail = SendEmailNotification,
+    SendSms = SendSmsNotification,
+    SendNotification = SendInAppNotification
 }

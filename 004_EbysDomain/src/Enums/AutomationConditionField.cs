@@ -13,5 +13,7 @@ public enum AutomationConditionField
     OwnerDepartment = 6,
     SdpCode = 7,
     RecipientType = 8,
-    WorkflowActionType = 9
+    WorkflowActionType = 9,
+    OwnerDepartmentId = OwnerDepartment,
+    SdpCodeId = SdpCode
 }

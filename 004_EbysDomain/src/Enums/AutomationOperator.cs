@@ -8,5 +8,6 @@ public enum AutomationOperator
     Equals = 1,
     Contains = 2,
     StartsWith = 3,
-    In = 4
+    In = 4,
+    InList = In
 }

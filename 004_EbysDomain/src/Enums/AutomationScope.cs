@@ -6,5 +6,6 @@ namespace Ebys.Domain.Enums;
 public enum AutomationScope
 {
     Institution = 1,
-    Personal = 2
+    Personal = 2,
+    User = Personal
 }

@@ -8,5 +8,11 @@ public enum AutomationTriggerType
     DraftDefaultsRequested = 1,
     IncomingRegistered = 2,
     IncomingDispatched = 3,
-    WorkflowStepCompleted = 4
+    WorkflowStepCompleted = 4,
+    DocumentDraftCreated = DraftDefaultsRequested,
+    IncomingDocumentCreated = IncomingRegistered,
+    IncomingDocumentDistributed = IncomingDispatched,
+    DocumentRouted = IncomingDispatched,
+    WorkflowActionCompleted = WorkflowStepCompleted,
+    AfterDocumentWorkflowAction = WorkflowStepCompleted
 }

@@ -7,5 +7,8 @@ public enum DeadlineReminderKind
 {
     ThreeDays = 1,
     OneDay = 2,
-    DueToday = 3
+    DueToday = 3,
+    ThreeDaysBefore = ThreeDays,
+    OneDayBefore = OneDay,
+    OnDeadline = DueToday
 }

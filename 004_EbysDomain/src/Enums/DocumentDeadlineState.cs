@@ -9,5 +9,8 @@ public enum DocumentDeadlineState
     Normal = 1,
     Warning = 2,
     DueToday = 3,
-    Overdue = 4
+    Overdue = 4,
+    NoDeadline = None,
+    OnTime = Normal,
+    DueSoon = Warning
 }

@@ -9,5 +9,7 @@ public enum DocumentOcrJobStatus
     InProgress = 2,
     Completed = 3,
     Cancelled = 4,
-    Failed = 5
+    Failed = 5,
+    Pending = Queued,
+    Processing = InProgress
 }

@@ -7,5 +7,13 @@ public enum DocumentPreparationMode
 {
     Electronic = 1,
     MandatoryPhysical = 2,
-    ExtraordinaryPhysical = 3
+    ExtraordinaryPhysical = 3,
+    /// <summary>
+    /// Made by automation; no signatories are kept.
+    /// </summary>
+    Automatic = 4,
+    SaveOnly = 5,
+    System = Electronic,
+    ElectronicShared = Electronic,
+    Emergency = ExtraordinaryPhysical
 }

@@ -8,5 +8,10 @@ public enum DocumentRouteStatus
     Pending = 1,
     Completed = 2,
     Returned = 3,
-    Cancelled = 4
+    Cancelled = 4,
+    Waiting = Pending,
+    Active = Pending,
+    InProgress = Pending,
+    Forwarded = Completed,
+    Terminated = Completed
 }

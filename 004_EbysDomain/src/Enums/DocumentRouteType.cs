@@ -7,5 +7,7 @@ public enum DocumentRouteType
 {
     Geregi = 1,
     Bilgi = 2,
-    Kontrol = 3
+    Kontrol = 3,
+    Gereği = Geregi,
+    ForAction = Geregi
 }

@@ -12,5 +12,22 @@ public enum DocumentStatus
     Archived = 5,
     Rejected = 6,
     Cancelled = 7,
-    Withdrawn = 8
+    Withdrawn = 8,
+    /// <summary>
+    /// Waiting for its scheduled dispatch into the flow.
+    /// </summary>
+    PendingDispatch = 9,
+    Taslak = Draft,
+    Onayda = InApproval,
+    PendingApproval = InApproval,
+    Pending = InApproval,
+    InProgress = InApproval,
+    UnderReview = InApproval,
+    Routed = InApproval,
+    DisIslemde = InApproval,
+    Signed = Approved,
+    Completed = Approved,
+    Returned = Rejected,
+    Iptal = Cancelled,
+    Retracted = Withdrawn
 }

@@ -17,5 +17,14 @@ public enum DocumentWorkflowActionType
     PhysicalPrinted = 9,
     AwaitingWetSignature = 10,
     WetSignatureCompleted = 11,
-    Filed = 12
+    Filed = 12,
+    Start = SentForApproval,
+    Submit = SentForApproval,
+    ApproveStep = Approved,
+    Reject = Rejected,
+    Forward = Forwarded,
+    Route = Forwarded,
+    Routed = Forwarded,
+    Withdraw = Withdrawn,
+    WetSignatureRequested = AwaitingWetSignature
 }

@@ -20,5 +20,6 @@ public enum DynamicFieldDataType
     Institution = 12,
     Email = 13,
     Phone = 14,
-    Url = 15
+    Url = 15,
+    SingleSelect = Select
 }

@@ -24,5 +24,9 @@ public enum FormFieldType
     QrCode = 16,
     Signature = 17,
     AttachmentList = 18,
-    RepeatingTable = 19
+    RepeatingTable = 19,
+    LongText = MultilineText,
+    SingleChoice = Select,
+    RadioGroup = Radio,
+    Boolean = Checkbox
 }

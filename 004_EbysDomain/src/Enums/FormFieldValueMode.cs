@@ -8,5 +8,9 @@ public enum FormFieldValueMode
     UserInput = 1,
     DataSource = 2,
     System = 3,
-    Calculated = 4
+    Calculated = 4,
+    Manual = UserInput,
+    SystemValue = System,
+    AutoReadOnly = System,
+    AutoWithOptionalOverride = DataSource
 }

@@ -7,5 +7,7 @@ public enum FormTemplateKind
 {
     FormOnly = 1,
     DocumentOnly = 2,
-    FormAndDocument = 3
+    FormAndDocument = 3,
+    Editable = FormAndDocument,
+    BlockLayout = FormAndDocument
 }

@@ -9,5 +9,6 @@ public enum FormTemplatePrincipalType
     Department = 2,
     OrganizationPosition = 3,
     Role = 4,
-    User = 5
+    User = 5,
+    Organization = Institution
 }

@@ -6,5 +6,6 @@ namespace Ebys.Domain.Enums;
 public enum FormTemplateSourceMode
 {
     LegacyDocx = 1,
-    Designer = 2
+    Designer = 2,
+    VisualLayout = Designer
 }

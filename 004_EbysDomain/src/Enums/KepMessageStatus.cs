@@ -19,5 +19,12 @@ public enum KepMessageStatus
     WaitingForUser = 11,
     RetryScheduled = 12,
     Exception = 13,
-    Failed = 14
+    Failed = 14,
+    Pending = 15,
+    Canceled = 16,
+    ProviderClosed = 17,
+    Signed = AwaitingSignature,
+    Accepted = AcceptedByPtt,
+    Received = AcceptedByRecipientProvider,
+    Error = Exception
 }

@@ -13,5 +13,13 @@ public enum OutgoingDeliveryChannel
     Sistem = 6,
     Posta = 7,
     Kargo = 8,
-    EYazisma = 9
+    EYazisma = 9,
+    Edevlet = 10,
+    Fax = 11,
+    Email = SystemEmail,
+    Ual = Uets,
+    OtherSystem = Sistem,
+    Ptt = Posta,
+    MngaKargo = Kargo,
+    PrintForSending = Elden
 }

@@ -10,5 +10,8 @@ public enum OutgoingDeliveryStatus
     Failed = 3,
     Cancelled = 4,
     AwaitingSignature = 5,
-    Sent = 6
+    Sent = 6,
+    NotPrepared = Draft,
+    PendingSignature = AwaitingSignature,
+    Canceled = Cancelled
 }

@@ -9,5 +9,12 @@ public enum PhysicalProcessStatus
     DraftPrepared = 2,
     Printed = 3,
     AwaitingWetSignature = 4,
-    WetSignedCompleted = 5
+    WetSignedCompleted = 5,
+    None = NotApplicable,
+    NotStarted = NotApplicable,
+    ResourceCreated = DraftPrepared,
+    ReadyForPrint = DraftPrepared,
+    Scanned = AwaitingWetSignature,
+    WetSigned = WetSignedCompleted,
+    SignedAndArchived = WetSignedCompleted
 }

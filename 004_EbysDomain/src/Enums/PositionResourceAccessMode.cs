@@ -10,5 +10,10 @@ public enum PositionResourceAccessMode
     /// Restricted is zero, so an unset mode allows only explicitly shared resources.
     /// </summary>
     Restricted = 0,
-    All = 1
+    All = 1,
+    /// <summary>
+    /// Set on primary positions; like All, it is not limited to shared resources.
+    /// </summary>
+    Inherit = 2,
+    Limited = Restricted
 }

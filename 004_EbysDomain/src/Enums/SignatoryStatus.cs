@@ -7,5 +7,8 @@ public enum SignatoryStatus
 {
     Pending = 1,
     Approved = 2,
-    Rejected = 3
+    Rejected = 3,
+    Waiting = Pending,
+    Signed = Approved,
+    SignedAndDispatched = Approved
 }

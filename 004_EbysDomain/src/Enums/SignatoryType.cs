@@ -6,5 +6,13 @@ namespace Ebys.Domain.Enums;
 public enum SignatoryType
 {
     Signatory = 1,
-    Paraphing = 2
+    Paraphing = 2,
+    Signer = Signatory,
+    Sign = Signatory,
+    Signature = Signatory,
+    Imza = Signatory,
+    Approval = Signatory,
+    Parafer = Paraphing,
+    Reviewer = Paraphing,
+    Proposal = Paraphing
 }

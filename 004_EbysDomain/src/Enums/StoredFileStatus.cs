@@ -9,5 +9,6 @@ public enum StoredFileStatus
     Clean = 1,
     Infected = 2,
     ScanFailed = 3,
-    Deleted = 4
+    Deleted = 4,
+    Destroyed = Deleted
 }

@@ -14,5 +14,18 @@ public enum UserPositionStatus
     Active = 7,
     Returned = 8,
     Cancelled = 9,
-    Ended = 10
+    Ended = 10,
+    Rejected = 11,
+    /// <summary>
+    /// Primary position of an inactive user.
+    /// </summary>
+    Suspended = 12,
+    Submitted = PendingApproval,
+    WaitingApprovalNumber = DocumentCreated,
+    InProposalFlow = ParaphInProgress,
+    InSignatureFlow = AwaitingSignature,
+    PendingSignature = AwaitingSignature,
+    Approved = ApprovedAwaitingStart,
+    ReturnedForCorrection = Returned,
+    Expired = Ended
 }

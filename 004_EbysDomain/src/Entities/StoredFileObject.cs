@@ -1,5 +1,0 @@
-namespace Ebys.Domain.Entities;
-
-public class StoredFileObject : BaseEntity
-{
-}
