@@ -1,5 +1,15 @@
+using Ebys.Domain.Enums;
+
 namespace Ebys.Application.DTOs;
 
-public record ArchiveDestructionRequestDto
-{
-}
+/// <summary>
+/// A destruction request; ETag carries the version a decision must echo back.
+/// </summary>
+public sealed record ArchiveDestructionRequestDto(
+    Guid Id,
+    Guid ArchiveDocumentId,
+    Guid RequestedByUserId,
+    ArchiveDestructionRequestStatus Status,
+    string Reason,
+    DateTime CreatedDate,
+    string ETag);

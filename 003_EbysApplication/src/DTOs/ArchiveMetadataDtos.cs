@@ -17,4 +17,5 @@ public sealed record ArchiveMetadataValueDto(
 /// Values are keyed by field id, so each field can appear at most once per save.
 /// </summary>
 public sealed record SaveArchiveMetadataDto(
-    IReadOnlyDictionary<Guid, string> Values);
+    IReadOnlyDictionary<Guid, string> Values,
+    string ETag);

@@ -1,5 +1,10 @@
 namespace Ebys.Application.DTOs;
 
-public record ArchiveMigrationReportDto
-{
-}
+/// <summary>
+/// Counts of migration mappings by status, with failure messages (at most the first 100).
+/// </summary>
+public sealed record ArchiveMigrationReportDto(
+    int PendingCount,
+    int CompletedCount,
+    int FailedCount,
+    IReadOnlyList<string> Errors);

@@ -2,6 +2,6 @@ namespace Ebys.Application.DTOs;
 
 public record LoginDto(string Email, string Password);
 /// <summary>
-/// Token and User are null whenever Success is false; Message carries the outcome text either way.
+/// Token and User are null whenever Success is false; Error carries the failure text and is null on success.
 /// </summary>
-public record AuthResultDto(bool Success, string? Token, string Message, UserDto? User);
+public record AuthResultDto(bool Success, string? Token, string? Error, UserDto? User);

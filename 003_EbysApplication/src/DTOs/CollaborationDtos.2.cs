@@ -32,7 +32,7 @@ public record InternalMessageDeliveryDto(
     InternalConversationMessageDto Message,
     IReadOnlyList<Guid> RecipientUserIds,
     string ConversationTitle,
-    int SenderUnreadCount);
+    int SenderUnreadCount = 0);
 
 public record InternalMessageHeaderSummaryDto(
     int UnreadCount,

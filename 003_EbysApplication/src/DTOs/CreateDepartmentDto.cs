@@ -1,5 +1,11 @@
 namespace Ebys.Application.DTOs;
 
-public record CreateDepartmentDto
-{
-}
+/// <summary>
+/// A null parent creates a root department.
+/// </summary>
+public record CreateDepartmentDto(
+    string Name,
+    string? Code,
+    Guid? ParentDepartmentId,
+    Guid? ManagerUserId,
+    Guid? ManagerOrganizationPositionId = null);

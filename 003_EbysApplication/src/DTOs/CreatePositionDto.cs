@@ -1,5 +1,3 @@
 namespace Ebys.Application.DTOs;
 
-public record CreatePositionDto
-{
-}
+public record CreatePositionDto(string Name);

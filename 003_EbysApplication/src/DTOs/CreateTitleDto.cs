@@ -1,5 +1,3 @@
 namespace Ebys.Application.DTOs;
 
-public record CreateTitleDto
-{
-}
+public record CreateTitleDto(string Name);

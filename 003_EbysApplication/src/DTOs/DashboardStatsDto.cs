@@ -1,5 +1,12 @@
 namespace Ebys.Application.DTOs;
 
-public record DashboardStatsDto
-{
-}
+/// <summary>
+/// Document counts for one user.
+/// </summary>
+public record DashboardStatsDto(
+    int TotalDocuments,
+    int DraftDocuments,
+    int InApprovalDocuments,
+    int ApprovedDocuments,
+    int RejectedDocuments,
+    int PendingSignatures);

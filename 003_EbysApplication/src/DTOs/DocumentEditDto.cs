@@ -9,6 +9,10 @@ public enum DocumentHistoryStepState
     Pending = 2,
     Future = 3,
     Withdrawn = 4,
+    /// <summary>
+    /// The waiting step being worked on now; later waiting steps are Pending.
+    /// </summary>
+    Current = 5,
 }
 
 public enum DocumentHistoryGraphNodeType
@@ -20,7 +24,8 @@ public enum DocumentHistoryGraphNodeType
     Created = 1,
     SentToFlow = 2,
     Approval = 3,
-    Signature = 4
+    Signature = 4,
+    Signatory = Signature
 }
 
 public enum DocumentHistoryGraphNodeStatus

@@ -15,5 +15,24 @@ namespace Ebys.Application.DTOs
         InterestSourceType? AttachmentSourceType,
         string? Text,
         int Order
-    );
+    )
+    {
+        /// <summary>
+        /// Short form for callers that give the attachment name afterwards through
+        /// InterestAttachmentName and leave the source type null.
+        /// </summary>
+        public DocumentInterestItemDto(Guid id, Guid? relatedDocumentId, Guid? interestAttachmentId, string? text, int order)
+            : this(id, relatedDocumentId, interestAttachmentId, null, null, text, order)
+        {
+        }
+
+        /// <summary>
+        /// Second name of AttachmentFileName.
+        /// </summary>
+        public string? InterestAttachmentName
+        {
+            get => AttachmentFileName;
+            init => AttachmentFileName = value;
+        }
+    }
 }

@@ -46,7 +46,7 @@ public record EditableFormTemplateFieldDto(
     string Label,
     FormFieldType FieldType,
     bool IsRequired,
-    int SortOrder)
+    int SortOrder = 0)
 {
     public string? PlaceholderText { get; init; }
     public string? HelpText { get; init; }

@@ -9,5 +9,10 @@ public enum InboxActionType
     Sign = 1,
     Paraph = 2,
     IncomingRoute = 3,
-    Resume = 4
+    Resume = 4,
+    SignatoryReview = Sign,
+    ApprovalReview = Paraph,
+    ActiveSignatory = Sign,
+    ActiveParaph = Paraph,
+    ReturnedForRevision = Resume
 }

@@ -20,9 +20,9 @@ public record OutgoingDeliveryDto(
     string MessageBody,
     bool IncludeMainDocument,
     bool IncludeAttachments,
-    DateTime? PreparedAt,
-    string? PreparedByFullName,
-    string? ResultMessage)
+    DateTime? PreparedAt = null,
+    string? PreparedByFullName = null,
+    string? ResultMessage = null)
 {
     /// <summary>
     /// The optional ids and status below are init-only, so they are set only at creation and stay

@@ -1,5 +1,11 @@
 namespace Ebys.Application.DTOs;
 
-public record PagedSystemErrorsDto
-{
-}
+/// <summary>
+/// One page of recorded errors with the paging values needed to request further pages.
+/// </summary>
+public sealed record PagedSystemErrorsDto(
+    IReadOnlyList<SystemErrorListItemDto> Items,
+    int Page,
+    int PageSize,
+    int TotalCount,
+    int TotalPages);

@@ -1,5 +1,9 @@
 namespace Ebys.Application.DTOs;
 
-public record TitleDto
+/// <summary>
+/// A title with the number of users that hold it.
+/// </summary>
+public record TitleDto(Guid Id, string Name)
 {
+    public int UserCount { get; init; }
 }

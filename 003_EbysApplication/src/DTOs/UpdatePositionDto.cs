@@ -1,5 +1,3 @@
 namespace Ebys.Application.DTOs;
 
-public record UpdatePositionDto
-{
-}
+public record UpdatePositionDto(Guid Id, string Name);

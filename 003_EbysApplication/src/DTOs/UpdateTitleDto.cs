@@ -1,5 +1,3 @@
 namespace Ebys.Application.DTOs;
 
-public record UpdateTitleDto
-{
-}
+public record UpdateTitleDto(Guid Id, string Name);

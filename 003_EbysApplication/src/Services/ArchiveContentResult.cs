@@ -1,5 +1,10 @@
 namespace Ebys.Application.Services;
 
-public record ArchiveContentResult
-{
-}
+/// <summary>
+/// An opened archive file; the caller owns Content and must dispose it.
+/// </summary>
+public sealed record ArchiveContentResult(
+    Stream Content,
+    string FileName,
+    string ContentType,
+    long Length);

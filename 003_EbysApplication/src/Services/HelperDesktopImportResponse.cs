@@ -1,5 +1,12 @@
+using Ebys.Domain.Entities;
+
 namespace Ebys.Application.Services;
 
-public record HelperDesktopImportResponse
-{
-}
+/// <summary>
+/// The stored batch as the desktop helper is told about it.
+/// </summary>
+public sealed record HelperDesktopImportResponse(
+    Guid BatchId,
+    HelperDesktopImportAction Action,
+    DateTime ExpiresAtUtc,
+    IReadOnlyList<HelperDesktopImportFileMetadata> Files);
