@@ -1,4 +1,3 @@
-using Ebys.Domain.Documents;
 
 namespace Ebys.Application.DTOs;
 

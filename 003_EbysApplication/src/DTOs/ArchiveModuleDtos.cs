@@ -1,4 +1,3 @@
-using Ebys.Domain.Archive;
 using Ebys.Domain.Enums;
 
 namespace Ebys.Application.DTOs;

@@ -1,5 +1,4 @@
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Entities.Archive;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Entities;

@@ -1,5 +1,4 @@
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 
 namespace Ebys.Application.Services;
 

@@ -2,8 +2,6 @@ using BCrypt.Net;
 using System.Security.Cryptography;
 using FluentValidation;
 using Ebys.Application.DTOs;
-using Ebys.Application.FileStorage;
-using Ebys.Application.Security;
 using Ebys.Application.Validators;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;

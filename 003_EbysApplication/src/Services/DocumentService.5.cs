@@ -1,7 +1,5 @@
 using System.Linq.Expressions;
 using Ebys.Application.DTOs;
-using Ebys.Application.Exceptions;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using FluentValidation;

@@ -1,13 +1,10 @@
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
-using Ebys.Domain.Interfaces.Infrastructure;
-using Ebys.Domain.Services;
 using Ebys.Application.DTOs;
 using Microsoft.Extensions.Logging;
 using Ebys.Domain.Exceptions;
 using System.Text.Json;
-using Ebys.Application.Interfaces;
 
 namespace Ebys.Application.Services;
 

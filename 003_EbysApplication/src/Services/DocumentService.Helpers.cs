@@ -3,7 +3,6 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Microsoft.Extensions.Logging;

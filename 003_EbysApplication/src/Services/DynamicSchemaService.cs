@@ -1,7 +1,6 @@
 using System.Text.Json;
 using System.Linq;
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Entities.Archive;
 using Ebys.Domain.Interfaces;

@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Text.Json;
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Enums;
 
 namespace Ebys.Application.Services;

@@ -1,7 +1,5 @@
 using System.Security.Cryptography;
 using Ebys.Application.DTOs;
-using Ebys.Application.Exceptions;
-using Ebys.Application.Interfaces.Repositories;
 using Ebys.Domain.Entities;
 using FluentValidation;
 

@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 
 namespace Ebys.Application.Services;
 

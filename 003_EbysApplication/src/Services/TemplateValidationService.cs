@@ -1,5 +1,4 @@
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Enums;
 using System.Text.Json;
 using System.Text.RegularExpressions;

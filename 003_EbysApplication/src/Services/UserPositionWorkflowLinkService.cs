@@ -1,4 +1,3 @@
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Interfaces;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;

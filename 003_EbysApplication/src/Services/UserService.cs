@@ -1,5 +1,4 @@
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Interfaces;
 using BCrypt.Net;

@@ -1,8 +1,6 @@
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
-using Ebys.Application.Mappers;
 using Ebys.Application.Validators;
 using Microsoft.Extensions.Logging;
 

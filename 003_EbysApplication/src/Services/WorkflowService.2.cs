@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Ebys.Application.DTOs;
-using Ebys.Application.Interfaces;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;

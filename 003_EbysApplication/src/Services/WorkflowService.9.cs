@@ -2,7 +2,6 @@ using Ebys.Application.DTOs;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
-using Ebys.Domain.Interfaces.Services;
 
 namespace Ebys.Application.Services;
 

@@ -3,7 +3,6 @@ using Ebys.Application.DTOs;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
-using Ebys.Domain.Organization;
 
 namespace Ebys.Application.Services
 {
