@@ -210,7 +210,7 @@ public sealed class AdditionalPositionService : IAdditionalPositionService
         CancellationToken cancellationToken)
     {
         var templates = await _uow.FormTemplates.FindAsync(x => x.IsActive &&
-            x.Purpose == FormPurpose.AdditionalPositionAssignment &&
+            x.Purpose == FormTemplatePurpose.AdditionalPositionAssignment &&
             x.IsDefaultForPurpose);
         // Among active default templates for this purpose, the highest VersionNo is used.
         var template = templates.OrderByDescending(x => x.VersionNo).FirstOrDefault()

@@ -99,7 +99,7 @@ public sealed class ArchiveAuthorizationService : IArchiveAuthorizationService
         var roleIds = (await _uow.UserRoles.FindAsync(x => x.UserId == realUserId)).Select(x => x.RoleId).ToHashSet();
         // Only assignments active right now count: Active status, started, and either open-ended
         // or ending after now. When a position id is set, only that one assignment is used.
-        var positions = (await _uow.UserPositions.FindAsync(x => x.UserId == userId && x.Status == PositionAssignmentStatus.Active && x.StartAtUtc <= now && (x.EndAtUtc == null || x.EndAtUtc > now) && (activeUserPositionId == null || x.Id == activeUserPositionId))).ToList();
+        var positions = (await _uow.UserPositions.FindAsync(x => x.UserId == userId && x.Status == UserPositionStatus.Active && x.StartAtUtc <= now && (x.EndAtUtc == null || x.EndAtUtc > now) && (activeUserPositionId == null || x.Id == activeUserPositionId))).ToList();
         foreach (var positionRole in await _uow.UserPositionRoles.FindAsync(x => positions.Select(p => p.Id).Contains(x.UserPositionId))) roleIds.Add(positionRole.RoleId);
         var organizationPositionIds = positions.Select(x => x.OrganizationPositionId).ToHashSet();
         var departmentIds = (await _uow.OrganizationPositions.FindAsync(x => organizationPositionIds.Contains(x.Id))).Select(x => x.DepartmentId).ToHashSet();

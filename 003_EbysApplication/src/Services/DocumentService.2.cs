@@ -176,11 +176,11 @@ public partial class DocumentService : IDocumentService
 
         await _uow.SaveChangesAsync();
         await _auditService.LogAsync(
-            eventType: "DocumentCreated",
-            entityName: "Document",
-            entityId: document.Id,
-            status: "Success",
-            actorUserId: ownerUserId,
+            action: "DocumentCreated",
+            targetType: "Document",
+            targetId: document.Id,
+            result: "Success",
+            userId: ownerUserId,
             description: "Belge taslağı oluşturuldu.");
 
         return await MapToDto(document);
@@ -294,11 +294,11 @@ public partial class DocumentService : IDocumentService
 
         await _uow.SaveChangesAsync();
         await _auditService.LogAsync(
-            eventType: "DocumentUpdated",
-            entityName: "Document",
-            entityId: document.Id,
-            status: "Success",
-            actorUserId: currentUserId,
+            action: "DocumentUpdated",
+            targetType: "Document",
+            targetId: document.Id,
+            result: "Success",
+            userId: currentUserId,
             description: $"Belge v{document.VersionNo} sürümüne güncellendi.");
         return await MapToDto(document);
     }

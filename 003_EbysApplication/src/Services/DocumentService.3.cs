@@ -103,7 +103,7 @@ public partial class DocumentService : IDocumentService
             var targetPosition = (await _uow.UserPositions.FindAsync(x =>
                     x.UserId == resolved.UserId &&
                     x.IsPrimary &&
-                    x.Status == OrganizationAssignmentStatus.Active))
+                    x.Status == UserPositionStatus.Active))
                 .OrderByDescending(x => x.StartAtUtc)
                 .FirstOrDefault();
 
@@ -362,7 +362,7 @@ public partial class DocumentService : IDocumentService
 
     private async Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
     {
-        var owner = await _uow.Users.GetByIdAsync(doc.CreatedBy);
+        var owner = await _uow.Users.GetByIdAsync(doc.OwnerUserId ?? Guid.Empty);
         var preparedBy = doc.PreparedBy;
         var modifiedBy = doc.ModifiedBy;
         var reviewedBy = doc.ReviewedBy;
@@ -406,7 +406,7 @@ public partial class DocumentService : IDocumentService
             IncomingDeliveryChannelOther = doc.IncomingDeliveryChannelOther,
             RegistrySeries = doc.RegistrySeries,
             RegistrySequence = doc.RegistrySequence,
-            Deadline = DocumentDeadlinePolicy.Normalize(doc.Deadline),
+            DeadlineAtUtc = NormalizeDeadline(doc.DeadlineAtUtc),
             OwnerUserId = doc.CreatedBy,
             OwnerFullName = owner is null ? null : $"{owner.FirstName} {owner.LastName}",
             OwnerEmail = owner?.Email,

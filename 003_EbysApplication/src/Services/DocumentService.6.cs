@@ -220,7 +220,7 @@ public partial class DocumentService : IDocumentService
         // Only a schedule in Pending status is reported. If there is none,
         // PendingDispatchScheduledForUtc is null.
         var pendingSchedule = await _uow.DocumentDispatchSchedules.FirstOrDefaultAsync(
-            x => x.DocumentId == doc.Id && x.Status == DispatchScheduleStatus.Pending);
+            x => x.DocumentId == doc.Id && x.Status == DocumentDispatchScheduleStatus.Pending);
 
         return new DocumentDto(
                 doc.Id,

@@ -8,6 +8,8 @@ public interface IAuditService
     /// <summary>
     /// cancellationToken sits before eventType and correlationId, so setting those two needs named
     /// arguments. eventType defaults to "UserAction".
+    /// note (the user's own text), metadata (extra data) and failureReason are optional extras that
+    /// some callers pass by name.
     /// </summary>
     Task LogAsync(
         string action,
@@ -15,11 +17,14 @@ public interface IAuditService
         Guid? targetId,
         string result,
         Guid? userId,
-        string? ipAddress,
+        string? ipAddress = null,
         string? description = null,
         object? details = null,
         CancellationToken cancellationToken = default,
         string eventType = "UserAction",
-        string? correlationId = null);
+        string? correlationId = null,
+        string? note = null,
+        object? metadata = null,
+        string? failureReason = null);
     Task<IReadOnlyList<AuditEventDto>> SearchAsync(AuditQueryDto query, CancellationToken cancellationToken = default);
 }

@@ -112,8 +112,8 @@ public sealed class TemplateStarterCatalog : ITemplateStarterCatalog
         // The layout is always title, then one labelField block per form field in the same order
         // as the field list, then a single signature block; block ids come from field keys, so two
         // fields with the same key would produce two blocks with the same id.
-        var blocks = new List<TemplateLayoutBlockDto>
-        {
+        List<TemplateLayoutBlockDto> blocks =
+        [
             Rich("title", [Text(title, true, size: 16)], Align("center", after: 18)),
             .. fields.Select(field => new TemplateLayoutBlockDto
             {
@@ -128,7 +128,7 @@ public sealed class TemplateStarterCatalog : ITemplateStarterCatalog
                 Type = "signatureGroup",
                 Items = [new TemplateSignatureItemDto { Id = "signer", Label = "İmza" }]
             }
-        };
+        ];
 
         return Starter(key, name, $"{name} hazır başlangıcı.", category, fields, blocks);
     }

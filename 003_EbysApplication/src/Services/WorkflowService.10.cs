@@ -94,10 +94,10 @@ namespace Ebys.Application.Services
                     if (_userPositionWorkflowLinkService != null)
                         await _userPositionWorkflowLinkService.HandleDocumentStateAsync(
                             documentId: doc.Id,
-                            isApproved: false,
-                            isRejected: true,
-                            updatedBy: performedBy,
-                            ct: default);
+                            approved: false,
+                            returned: false,
+                            performedBy: performedBy,
+                            cancellationToken: default);
 
                     if (doc.OwnerUserId.HasValue)
                     {
@@ -126,9 +126,9 @@ namespace Ebys.Application.Services
                     if (_userPositionWorkflowLinkService != null)
                         await _userPositionWorkflowLinkService.HandleDocumentProgressAsync(
                             documentId: doc.Id,
-                            signatoryType: nextSignatory.SignatoryType,
-                            updatedBy: performedBy,
-                            ct: default);
+                            nextStepType: nextSignatory.SignatoryType,
+                            performedBy: performedBy,
+                            cancellationToken: default);
 
                     // Only the next signer is notified; later signers hear nothing until their own
                     // turn comes.
@@ -176,10 +176,10 @@ namespace Ebys.Application.Services
                         if (_userPositionWorkflowLinkService != null)
                             await _userPositionWorkflowLinkService.HandleDocumentStateAsync(
                                 documentId: doc.Id,
-                                isApproved: true,
-                                isRejected: false,
-                                updatedBy: performedBy,
-                                ct: default);
+                                approved: true,
+                                returned: false,
+                                performedBy: performedBy,
+                                cancellationToken: default);
 
                         await _uow.CommitAsync();
                     }

@@ -111,7 +111,7 @@ public partial class WorkflowService : IWorkflowService
             ?? throw new InvalidOperationException("Belge bulunamadı.");
         // Allowed targets are built from the document detail and this route; any user not in that
         // list is rejected.
-        var validReturns = await BuildReturnTargetsAsync(detail, route);
+        var validReturns = await GetReturnTargetsForProcessAsync(detail, route);
         if (!validReturns.Any(x => x.UserId == targetUserId))
             throw new InvalidOperationException("Evrak yalnızca oluşturan kullanıcıya veya bir önceki kişiye iade edilebilir.");
         if (targetUserId == performedByUserId) throw new InvalidOperationException("Belge kendinize iade edilemez.");
@@ -248,7 +248,7 @@ public partial class WorkflowService : IWorkflowService
         {
             // Pending signatories are loaded before the status changes so they can each be
             // annotated and notified.
-            var activeSignatories = (await _uow.DocumentSignatories.FindAsync(s => s.DocumentId == documentId && s.Status == DocumentSignatoryStatus.Bekliyor)).ToList();
+            var activeSignatories = (await _uow.DocumentSignatories.FindAsync(s => s.DocumentId == documentId && s.Status == SignatoryStatus.Bekliyor)).ToList();
 
             document.Status = DocumentStatus.Iptal;
             document.UpdatedBy = performedBy;
@@ -276,7 +276,7 @@ public partial class WorkflowService : IWorkflowService
 
             await LogWorkflowActionAsync(document.Id, performedByUserId, DocumentWorkflowActionType.Cancelled, note, null, null, performedBy);
             if (_userPositionWorkflowLinkService is not null)
-                await _userPositionWorkflowLinkService.HandleDocumentStateAsync(document.Id, isActive: false, createTasks: false, performedBy);
+                await _userPositionWorkflowLinkService.HandleDocumentStateAsync(document.Id, approved: false, returned: false, performedBy);
             // Changes are saved before the artifact and automation steps so those see the
             // cancelled state; all of it still sits inside the transaction and is undone on
             // failure.

@@ -226,4 +226,10 @@ public partial class WorkflowService : IWorkflowService
 
     public Task<DocumentReviewDto?> GetReviewDetailAsync(Guid workItemId, Guid userId)
         => GetReviewDetailAsync(workItemId, userId, false);
+
+    /// <summary>
+    /// Overrides the interface's default body, so canViewAllDocuments takes effect.
+    /// </summary>
+    public Task<DocumentReviewDto?> GetReviewDetailAsync(Guid workItemId, Guid userId, bool canViewAllDocuments)
+        => GetReviewByWorkItemIdAsync(workItemId, userId, canViewAllDocuments);
 }

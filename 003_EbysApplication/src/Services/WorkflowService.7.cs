@@ -91,7 +91,7 @@ namespace Ebys.Application.Services
             var decisionActions = (await _uow.DocumentWorkflowActions.FindAsync(x =>
                 x.DocumentId == documentId &&
                 x.SignatoryId != null &&
-                x.ActionType != WorkflowActionType.Comment)).ToList();
+                x.ActionType != DocumentWorkflowActionType.Comment)).ToList();
 
             return !decisionActions.Any();
         }

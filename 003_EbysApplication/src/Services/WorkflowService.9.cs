@@ -86,7 +86,7 @@ public partial class WorkflowService : IWorkflowService
             InboxActionType = InboxActionType.IncomingRoute,
             ActionLabel = "Havale Yap",
             CurrentTargetDisplay = await BuildRouteDisplayAsync(route),
-            ReturnTargets = await BuildReturnTargetsAsync(routeDocument, route)
+            ReturnTargets = await GetReturnTargetsForProcessAsync(routeDocument, route)
         };
     }
 }

@@ -46,7 +46,7 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                      && x.DelegateeUserId == request.DelegateeUserId
                      && x.StartDate <= now
                      && x.EndDate >= now,
-                includeProperties: "DelegatorUser");
+                includeProperties: "DelegatorUser,DelegatorUser.Title");
 
             if (proxy is null)
                 return null;
@@ -55,7 +55,7 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 ProxyId: proxy.Id,
                 DelegatorUserId: proxy.DelegatorUserId,
                 DelegatorDisplayName: proxy.DelegatorUser?.FullName ?? "Unknown",
-                DelegatorTitle: proxy.DelegatorUser?.Title ?? "Unknown",
+                DelegatorTitle: proxy.DelegatorUser?.Title?.Name ?? "Unknown",
                 StartDate: proxy.StartDate,
                 EndDate: proxy.EndDate)
             {

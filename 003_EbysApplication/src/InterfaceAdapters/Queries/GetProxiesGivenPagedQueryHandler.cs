@@ -37,7 +37,7 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 pageSize: request.PageSize,
                 usePagination: request.UsePagination,
                 predicate: x => x.DelegatorUserId == request.DelegatorUserId,
-                includeProperties: "DelegatorUser,DelegateeUser,ApprovalDocument",
+                includeProperties: "DelegatorUser,DelegateeUser,DelegateeUser.Title,ApprovalDocument",
                 cancellationToken: cancellationToken);
 
             // The position id and delegatee id are set through init properties because the
@@ -46,7 +46,7 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 p.Id,
                 p.DelegatorUser?.FullName ?? "Unknown",
                 p.DelegateeUser?.FullName ?? "Unknown",
-                p.DelegateeUser?.Title,
+                p.DelegateeUser?.Title?.Name,
                 p.StartDate,
                 p.EndDate,
                 p.Reason,
@@ -93,14 +93,14 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 pageSize: request.PageSize,
                 usePagination: request.UsePagination,
                 predicate: x => x.DelegateeUserId == request.DelegateeUserId,
-                includeProperties: "DelegatorUser,DelegateeUser,ApprovalDocument",
+                includeProperties: "DelegatorUser,DelegateeUser,DelegateeUser.Title,ApprovalDocument",
                 cancellationToken: cancellationToken);
 
             var dtos = result.Items.Select(p => new UserProxyListDto(
                 p.Id,
                 p.DelegatorUser?.FullName ?? "Unknown",
                 p.DelegateeUser?.FullName ?? "Unknown",
-                p.DelegateeUser?.Title,
+                p.DelegateeUser?.Title?.Name,
                 p.StartDate,
                 p.EndDate,
                 p.Reason,
@@ -139,14 +139,14 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 pageSize: request.PageSize,
                 usePagination: request.UsePagination,
                 predicate: null,
-                includeProperties: "DelegatorUser,DelegateeUser,ApprovalDocument",
+                includeProperties: "DelegatorUser,DelegateeUser,DelegateeUser.Title,ApprovalDocument",
                 cancellationToken: cancellationToken);
 
             var dtos = pagedResult.Items.Select(p => new UserProxyListDto(
                 p.Id,
                 p.DelegatorUser?.FullName ?? "Unknown",
                 p.DelegateeUser?.FullName ?? "Unknown",
-                p.DelegateeUser?.Title,
+                p.DelegateeUser?.Title?.Name,
                 p.StartDate,
                 p.EndDate,
                 p.Reason,
@@ -204,13 +204,13 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 ApprovedByUserId = p.ApprovedByUserId,
                 ApprovalDate = p.ApprovalDate,
                 ApprovalDocumentId = p.ApprovalDocumentId,
-                ApprovalDocumentNumber = p.ApprovalDocument?.DocNumber,
+                ApprovalDocumentNumber = p.ApprovalDocument?.DocumentNumber,
                 IsSystemProxy = p.IsSystemProxy,
                 IsActive = p.IsActive,
                 CreatedBy = p.CreatedBy,
                 CreatedDate = p.CreatedDate,
                 UpdatedBy = p.UpdatedBy,
-                LastUpdatedDate = p.LastUpdatedDate
+                LastUpdatedDate = p.UpdatedDate
             };
         }
     }

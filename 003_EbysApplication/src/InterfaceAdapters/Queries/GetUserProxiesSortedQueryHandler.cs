@@ -22,7 +22,7 @@ namespace Ebys.Application.InterfaceAdapters.Queries
 
             var proxies = await generic.GetListByPropertySortedAsync(
                 predicate: predicate,
-                includeProperties: "DelegatorUser,DelegateeUser,ApprovalDocument",
+                includeProperties: "DelegatorUser,DelegateeUser,DelegateeUser.Title,ApprovalDocument",
                 sortField: request.SortField,
                 sortOrder: request.SortOrder,
                 cancellationToken: cancellationToken);
@@ -32,7 +32,7 @@ namespace Ebys.Application.InterfaceAdapters.Queries
                 p.Id,
                 p.DelegatorUser?.FullName ?? "Unknown",
                 p.DelegateeUser?.FullName ?? "Unknown",
-                p.DelegateeUser?.Title,
+                p.DelegateeUser?.Title?.Name,
                 p.StartDate,
                 p.EndDate,
                 p.Reason,
