@@ -360,9 +360,15 @@ public partial class DocumentService : IDocumentService
         return string.IsNullOrWhiteSpace(normalized) ? "000.00" : normalized;
     }
 
+    // The detail mapping that fits DocumentDto is MapToDetailDtoAsync in DocumentService.6.cs; its callers use this name.
+    private Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
+        => MapToDetailDtoAsync(doc, searchIndex);
+
+    // Repeat of MapToDetailDtoAsync in DocumentService.6.cs; it fills a document model that DocumentDto does not hold, so it is kept out of the build.
+#if EBYS_REPEATED_MEMBER
     private async Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
     {
-        var owner = await _uow.Users.GetByIdAsync(doc.OwnerUserId ?? Guid.Empty);
+        var owner = await _uow.Users.GetByIdAsync(doc.CreatedBy);
         var preparedBy = doc.PreparedBy;
         var modifiedBy = doc.ModifiedBy;
         var reviewedBy = doc.ReviewedBy;
@@ -406,7 +412,7 @@ public partial class DocumentService : IDocumentService
             IncomingDeliveryChannelOther = doc.IncomingDeliveryChannelOther,
             RegistrySeries = doc.RegistrySeries,
             RegistrySequence = doc.RegistrySequence,
-            DeadlineAtUtc = NormalizeDeadline(doc.DeadlineAtUtc),
+            Deadline = DocumentDeadlinePolicy.Normalize(doc.Deadline),
             OwnerUserId = doc.CreatedBy,
             OwnerFullName = owner is null ? null : $"{owner.FirstName} {owner.LastName}",
             OwnerEmail = owner?.Email,
@@ -440,6 +446,7 @@ public partial class DocumentService : IDocumentService
             SigningAuthority = doc.SigningAuthority
         };
     }
+#endif
 
     private static DateTime? NormalizeDeadline(DateTime? value)
     {
