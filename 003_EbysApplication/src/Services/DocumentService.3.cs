@@ -103,7 +103,7 @@ public partial class DocumentService : IDocumentService
             var targetPosition = (await _uow.UserPositions.FindAsync(x =>
                     x.UserId == resolved.UserId &&
                     x.IsPrimary &&
-                    x.Status == OrganizationAssignmentStatus.Active))
+                    x.Status == UserPositionStatus.Active))
                 .OrderByDescending(x => x.StartAtUtc)
                 .FirstOrDefault();
 
@@ -360,6 +360,12 @@ public partial class DocumentService : IDocumentService
         return string.IsNullOrWhiteSpace(normalized) ? "000.00" : normalized;
     }
 
+    // The detail mapping that fits DocumentDto is MapToDetailDtoAsync in DocumentService.6.cs; its callers use this name.
+    private Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
+        => MapToDetailDtoAsync(doc, searchIndex);
+
+    // Repeat of MapToDetailDtoAsync in DocumentService.6.cs; it fills a document model that DocumentDto does not hold, so it is kept out of the build.
+#if EBYS_REPEATED_MEMBER
     private async Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
     {
         var owner = await _uow.Users.GetByIdAsync(doc.CreatedBy);
@@ -440,6 +446,7 @@ public partial class DocumentService : IDocumentService
             SigningAuthority = doc.SigningAuthority
         };
     }
+#endif
 
     private static DateTime? NormalizeDeadline(DateTime? value)
     {

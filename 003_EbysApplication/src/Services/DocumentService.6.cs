@@ -1,13 +1,10 @@
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
-using Ebys.Domain.Interfaces.Infrastructure;
-using Ebys.Domain.Services;
 using Ebys.Application.DTOs;
 using Microsoft.Extensions.Logging;
 using Ebys.Domain.Exceptions;
 using System.Text.Json;
-using Ebys.Application.Interfaces;
 
 namespace Ebys.Application.Services;
 
@@ -223,7 +220,7 @@ public partial class DocumentService : IDocumentService
         // Only a schedule in Pending status is reported. If there is none,
         // PendingDispatchScheduledForUtc is null.
         var pendingSchedule = await _uow.DocumentDispatchSchedules.FirstOrDefaultAsync(
-            x => x.DocumentId == doc.Id && x.Status == DispatchScheduleStatus.Pending);
+            x => x.DocumentId == doc.Id && x.Status == DocumentDispatchScheduleStatus.Pending);
 
         return new DocumentDto(
                 doc.Id,

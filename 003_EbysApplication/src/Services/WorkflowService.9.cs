@@ -2,7 +2,6 @@ using Ebys.Application.DTOs;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
-using Ebys.Domain.Interfaces.Services;
 
 namespace Ebys.Application.Services;
 
@@ -87,7 +86,7 @@ public partial class WorkflowService : IWorkflowService
             InboxActionType = InboxActionType.IncomingRoute,
             ActionLabel = "Havale Yap",
             CurrentTargetDisplay = await BuildRouteDisplayAsync(route),
-            ReturnTargets = await BuildReturnTargetsAsync(routeDocument, route)
+            ReturnTargets = await GetReturnTargetsForProcessAsync(routeDocument, route)
         };
     }
 }
