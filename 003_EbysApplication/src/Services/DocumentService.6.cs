@@ -284,7 +284,7 @@ public partial class DocumentService : IDocumentService
                 MainAttachmentContentType = mainAttachment?.ContentType,
                 InterestItems = interestRows.Select(x => new DocumentInterestItemDto(
                     x.Id,
-                    x.RecipientType,
+                    x.RelatedDocumentId,
                     x.InterestAttachmentId,
                     x.DisplayText,
                     x.Order)

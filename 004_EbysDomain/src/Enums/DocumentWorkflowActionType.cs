@@ -18,6 +18,10 @@ public enum DocumentWorkflowActionType
     AwaitingWetSignature = 10,
     WetSignatureCompleted = 11,
     Filed = 12,
+    /// <summary>
+    /// A note left on the document; it decides nothing.
+    /// </summary>
+    Comment = 13,
     Start = SentForApproval,
     Submit = SentForApproval,
     ApproveStep = Approved,

@@ -9,6 +9,7 @@ public enum SignatoryStatus
     Approved = 2,
     Rejected = 3,
     Waiting = Pending,
+    Bekliyor = Pending,
     Signed = Approved,
     SignedAndDispatched = Approved
 }
