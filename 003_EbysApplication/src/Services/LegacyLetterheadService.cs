@@ -4,7 +4,7 @@ using Ebys.Domain.Interfaces;
 
 namespace Ebys.Application.Services;
 
-public class LegacyLetterheadService
+public class LegacyLetterheadService : ILetterheadService
 {
     private readonly IUnitOfWork _uow;
 

@@ -80,47 +80,6 @@ public class Document : BaseEntity
     /// </summary>
     public DateTime? DeletedAtUtc { get; set; }
     public Guid? DeletedByUserId { get; set; }
-    public string? DocumentCategory { get; set; }
-    public string? FileNumber { get; set; }
-    /// <summary>
-    /// Registry series and its running number within the series.
-    /// </summary>
-    public string? RegistrySeries { get; set; }
-    public int? RegistrySequence { get; set; }
-    public Guid? ParentDocumentId { get; set; }
-    public Guid? ReferencedDocumentId { get; set; }
-    public string? QrCodeImageBase64 { get; set; }
-    /// <summary>
-    /// Dynamic form schema and its values as JSON; the generation template and its bindings as
-    /// JSON.
-    /// </summary>
-    public Guid? DynamicSchemaId { get; set; }
-    public string? DynamicFieldValuesJson { get; set; }
-    public Guid? GenerationTemplateId { get; set; }
-    public string? GenerationBindingsJson { get; set; }
-    public string? Font { get; set; }
-    public int? FontSize { get; set; }
-    public string? PageHeader { get; set; }
-    public string? PageFooter { get; set; }
-    /// <summary>
-    /// Names printed in the document's signature block; blank ones fall back to the owner's name
-    /// when mapped.
-    /// </summary>
-    public string? PreparedBy { get; set; }
-    public string? PreparedByDepartment { get; set; }
-    public string? ModifiedBy { get; set; }
-    public string? ModifiedByDepartment { get; set; }
-    public string? ReviewedBy { get; set; }
-    public string? SigningAuthority { get; set; }
-
-    /// <summary>
-    /// Other names for existing members; read-only, so they are not stored twice.
-    /// </summary>
-    public string DocNumber => DocumentNumber;
-    public DateTime? Deadline => DeadlineAtUtc;
-    public Guid? WorkflowTemplateId => WorkflowDefinitionId;
-    public ConfidentialityLevel SecurityLevel => ConfidentialityLevel;
-
     public ICollection<DocumentSignature> DocumentSignatures { get; set; } = new List<DocumentSignature>();
 
     /// <summary>

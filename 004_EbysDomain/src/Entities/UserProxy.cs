@@ -40,7 +40,6 @@ public class UserProxy : BaseEntity
     /// Other names for existing members; read-only, so they are not stored twice.
     /// </summary>
     public Guid? DelegatorPositionId => DelegatedUserPositionId;
-    public DateTime? LastUpdatedDate => UpdatedDate;
 
     public User DelegatorUser { get; set; } = null!;
     public User DelegateeUser { get; set; } = null!;
