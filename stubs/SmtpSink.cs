@@ -118,8 +118,12 @@ public sealed class SmtpSink : IAsyncDisposable
         var parts = line.Split(' ');
         if (parts.Length >= 2 && parts[1].Equals("LOGIN", StringComparison.OrdinalIgnoreCase))
         {
-            await writer.WriteLineAsync("334 VXNlcm5hbWU6");
-            await reader.ReadLineAsync();
+            // "AUTH LOGIN <user>" (as System.Net.Mail sends it) carries the user name already.
+            if (parts.Length == 2)
+            {
+                await writer.WriteLineAsync("334 VXNlcm5hbWU6");
+                await reader.ReadLineAsync();
+            }
             await writer.WriteLineAsync("334 UGFzc3dvcmQ6");
             await reader.ReadLineAsync();
         }
