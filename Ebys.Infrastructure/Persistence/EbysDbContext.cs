@@ -150,6 +150,7 @@ public class EbysDbContext : DbContext
     public DbSet<ArchiveAiSuggestion> ArchiveAiSuggestions => Set<ArchiveAiSuggestion>();
     public DbSet<HelperDesktopImportBatch> HelperDesktopImportBatches => Set<HelperDesktopImportBatch>();
     public DbSet<HelperDesktopImportFile> HelperDesktopImportFiles => Set<HelperDesktopImportFile>();
+    public DbSet<DocumentNumberCounter> DocumentNumberCounters => Set<DocumentNumberCounter>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
@@ -233,6 +234,10 @@ public class EbysDbContext : DbContext
         // The key of the wet-signature user does not follow the <Navigation>Id naming.
         modelBuilder.Entity<Document>()
             .HasOne(x => x.WetSignatureCompletedByUser).WithMany().HasForeignKey(x => x.WetSignatureCompletedBy);
+
+        // One counter per year and prefix: the number service's upsert relies on this key.
+        modelBuilder.Entity<DocumentNumberCounter>()
+            .HasIndex(x => new { x.Year, x.Prefix }).IsUnique();
 
         // The columns the import store reads; they bind to the entity's properties of the same
         // name and type where it has them.
