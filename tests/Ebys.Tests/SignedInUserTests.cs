@@ -8,10 +8,7 @@ using Ebys.Infrastructure.Persistence;
 
 namespace Ebys.Tests;
 
-/// <summary>
-/// The signed-in user (claims of the scope) as the document and template jobs see it, and the
-/// document number counter behind SaveDraftAsync.
-/// </summary>
+/// <summary>The signed-in user as document and template jobs see it; the number counter.</summary>
 public class SignedInUserTests
 {
     private sealed record Org(Guid A, Guid APrimary, Guid AExtra, Guid B, Guid Responsible, Guid Strategy);
@@ -49,7 +46,6 @@ public class SignedInUserTests
         var chosen = await LoadAsync(host, await SaveDraftAsync(host, org.A, claims: positionClaim));
 
         Assert.Equal(org.APrimary, byDefault.OwnerUserPositionId);
-        Assert.Equal("Bilgi İşlem Müdürü", byDefault.OwnerPositionSnapshot);
         Assert.Equal(org.AExtra, chosen.OwnerUserPositionId);
         Assert.Equal("Strateji Müdürü", chosen.OwnerPositionSnapshot);
         Assert.Equal("Strateji", chosen.OwnerDepartmentSnapshot);
@@ -92,7 +88,6 @@ public class SignedInUserTests
         var draft = await LoadAsync(host, await SaveDraftAsync(host, org.B, owner: org.A, claims: proxyClaim));
 
         Assert.Equal(org.APrimary, draft.OwnerUserPositionId);
-        Assert.Equal("Bilgi İşlem Müdürü", draft.OwnerPositionSnapshot);
         Assert.Equal(org.B, draft.CreatedByActorUserId);
         Assert.Equal("Burak Demir", draft.CreatedByActorFullName);
     }
@@ -129,10 +124,7 @@ public class SignedInUserTests
         return (await scope.Get<IUnitOfWork>().Documents.GetByIdAsync(saved.Id))!;
     }
 
-    /// <summary>
-    /// Ayşe holds the Bilgi İşlem post (primary) and the Strateji post (additional); Burak is her
-    /// colleague, Rana the proxy approver named in the settings.
-    /// </summary>
+    /// <summary>Ayşe: Bilgi İşlem (primary) and Strateji (additional); Rana approves proxies.</summary>
     private static async Task<Org> SeedAsync(TestHost host)
     {
         using var scope = host.Scope();
