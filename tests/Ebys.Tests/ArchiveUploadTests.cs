@@ -16,7 +16,7 @@ public class ArchiveUploadTests
     [Fact]
     public async Task Upload_lands_in_the_storage_folder_and_the_same_content_is_stored_once()
     {
-        using var host = new TestHost(configure: s => PendingFakes3.Register(s));
+        using var host = new TestHost();
         var (userId, folderId, typeId) = await SeedFolderAsync(host);
         using var scope = host.Scope(userId);
         var archive = scope.Get<IArchiveDocumentService>();
@@ -39,7 +39,7 @@ public class ArchiveUploadTests
     [Fact]
     public async Task Office_image_and_text_files_whose_content_fits_their_extension_are_clean()
     {
-        using var host = new TestHost(configure: s => PendingFakes3.Register(s));
+        using var host = new TestHost();
         var (userId, folderId, typeId) = await SeedFolderAsync(host);
         using var scope = host.Scope(userId);
         var docx = new MemoryStream();
@@ -65,7 +65,7 @@ public class ArchiveUploadTests
     [InlineData("rapor.docx", "PK\u0003\u0004\0\0\0\0", StoredFileStatus.ScanFailed)]                // a ZIP that is no Word file
     public async Task A_file_whose_content_does_not_fit_an_accepted_type_is_refused(string fileName, string content, StoredFileStatus expected)
     {
-        using var host = new TestHost(configure: s => PendingFakes3.Register(s));
+        using var host = new TestHost();
         var (userId, folderId, typeId) = await SeedFolderAsync(host);
         using var scope = host.Scope(userId);
 
@@ -87,12 +87,11 @@ public class ArchiveUploadTests
     {
         using var scope = host.Scope();
         var uow = scope.Get<IUnitOfWork>();
-        var userId = Guid.NewGuid();
-        var department = new Department { Name = "Yazı İşleri", CreatedBy = "seed" };
-        var group = new ArchiveFolderGroup { DepartmentId = department.Id, Code = "YI", Name = "Yazı İşleri Arşivi", CreatedBy = "seed" };
+        var person = await TestData.AddPersonAsync(host, "Ayşe", "Yılmaz");
+        var userId = person.UserId;
+        var group = new ArchiveFolderGroup { DepartmentId = person.DepartmentId, Code = "YI", Name = "Yazı İşleri Arşivi", CreatedBy = "seed" };
         var folder = new ArchiveFolder { FolderGroupId = group.Id, Code = "KRR", Name = "Kararlar", CreatedBy = "seed" };
         var type = new ArchiveDocumentType { Code = "KARAR", Name = "Karar", CreatedBy = "seed" };
-        await uow.Departments.AddAsync(department);
         await uow.ArchiveFolderGroups.AddAsync(group);
         await uow.ArchiveFolders.AddAsync(folder);
         await uow.ArchiveDocumentTypes.AddAsync(type);

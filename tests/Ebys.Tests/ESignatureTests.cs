@@ -24,7 +24,7 @@ public class ESignatureTests
     [Fact]
     public async Task Signed_document_verifies_and_a_changed_byte_of_its_signed_content_does_not()
     {
-        using var host = new TestHost(configure: PendingFakes4.Add);
+        using var host = new TestHost();
         var (documentId, userId) = await SeedAsync(host);
         var hash = SHA256.HashData("<p>Metin</p>"u8);
 
@@ -56,7 +56,7 @@ public class ESignatureTests
     [Fact]
     public async Task Wrong_pin_is_refused_and_leaves_the_document_unsigned()
     {
-        using var host = new TestHost(new Dictionary<string, string?> { ["Stubs:EsignPin"] = "908172" }, PendingFakes4.Add);
+        using var host = new TestHost(new Dictionary<string, string?> { ["Stubs:EsignPin"] = "908172" });
         var (documentId, userId) = await SeedAsync(host);
         using var scope = host.Scope(userId);
         var documents = scope.Get<IDocumentService>();

@@ -16,7 +16,7 @@ public class KepDeliveryTests : IDisposable
 
     public KepDeliveryTests()
     {
-        _host = new TestHost(new Dictionary<string, string?> { ["Stubs:KepFolder"] = _kepFolder }, PendingFakes4.Add);
+        _host = new TestHost(new Dictionary<string, string?> { ["Stubs:KepFolder"] = _kepFolder });
     }
 
     public void Dispose()

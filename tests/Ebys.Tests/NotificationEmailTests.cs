@@ -20,8 +20,10 @@ public class NotificationEmailTests
             IsEnabled = true, SmtpHost = "127.0.0.1", SmtpPort = sink.Port, EnableSsl = false,
             UserName = "ebys", Password = "gizli", FromAddress = "ebys@kurum.gov.tr", FromName = "EBYS"
         };
-        using var host = new TestHost(configure: s => PendingFakes3.Register(s, settings));
+        using var host = new TestHost();
         var (creatorId, assigneeId) = await SeedUsersAsync(host);
+        using (var admin = host.Scope())
+            await admin.Get<ISystemSettingService>().SaveEmailSenderSettingsAsync(settings, null, "admin");
         using var scope = host.Scope(creatorId);
 
         await scope.Get<ITaskService>().CreateAsync(
@@ -31,7 +33,7 @@ public class NotificationEmailTests
         Assert.Contains("X-Sink-To: ayse@kurum.gov.tr", mail);
         Assert.Contains("X-Sink-From: ebys@kurum.gov.tr", mail);
         Assert.Equal("Yeni görev: Bütçe raporu", DecodedSubject(mail));
-        Assert.DoesNotContain("TaskEmailFailed", scope.Get<FakeAuditService3>().Actions);
+        Assert.Empty(await scope.Get<IAuditService>().SearchAsync(new AuditQueryDto { Action = "TaskEmailFailed" }));
         Directory.Delete(mailFolder, true);
     }
 
@@ -41,8 +43,10 @@ public class NotificationEmailTests
         var mailFolder = Directory.CreateTempSubdirectory("ebys-mail-").FullName;
         await using var sink = new SmtpSink(mailFolder, port: 0);
         var settings = new EmailSenderSettingsDto { IsEnabled = false, SmtpHost = "127.0.0.1", SmtpPort = sink.Port, EnableSsl = false, FromAddress = "ebys@kurum.gov.tr" };
-        using var host = new TestHost(configure: s => PendingFakes3.Register(s, settings));
+        using var host = new TestHost();
         var (creatorId, assigneeId) = await SeedUsersAsync(host);
+        using (var admin = host.Scope())
+            await admin.Get<ISystemSettingService>().SaveEmailSenderSettingsAsync(settings, null, "admin");
         using var scope = host.Scope(creatorId);
 
         var task = await scope.Get<ITaskService>().CreateAsync(
@@ -50,7 +54,7 @@ public class NotificationEmailTests
 
         Assert.NotEqual(Guid.Empty, task.Id);
         Assert.Empty(Directory.GetFiles(mailFolder));
-        Assert.Contains("TaskEmailFailed", scope.Get<FakeAuditService3>().Actions);
+        Assert.Single(await scope.Get<IAuditService>().SearchAsync(new AuditQueryDto { Action = "TaskEmailFailed" }));
         Directory.Delete(mailFolder, true);
     }
 

@@ -13,14 +13,11 @@ public class PermissionAndAuditTests
     {
         using var scope = host.Scope();
         var uow = scope.Get<IUnitOfWork>();
-        var user = new User { FirstName = "Ayşe", LastName = "Yılmaz", Email = "ayse@kurum.gov.tr", CreatedBy = "test" };
-        var department = new Department { Name = "Arşiv Birimi", Code = "ARS", CreatedBy = "test" };
+        var person = await TestData.AddPersonAsync(host, "Ayşe", "Yılmaz", departmentName: "Arşiv Birimi");
         var permission = new Permission { Name = "Arşivi yönet", SystemName = "Archive.Manage", GroupKey = "Archive", GroupName = "Arşiv", CreatedBy = "test" };
-        await uow.Users.AddAsync(user);
-        await uow.Departments.AddAsync(department);
         await uow.Permissions.AddAsync(permission);
         await uow.SaveChangesAsync();
-        return (user.Id, department.Id, permission.Id);
+        return (person.UserId, person.DepartmentId, permission.Id);
     }
 
     /// <summary>As SeedAsync, with Archive.Manage given to the user through a role.</summary>

@@ -16,7 +16,7 @@ public class SignedInUserTests
     [Fact]
     public async Task Drafts_take_consecutive_numbers_from_the_counter_of_their_prefix()
     {
-        using var host = new TestHost(configure: PendingFakes.Add);
+        using var host = new TestHost();
         var org = await SeedAsync(host);
         var year = DateTime.UtcNow.Year;
         using (var scope = host.Scope())
@@ -38,7 +38,7 @@ public class SignedInUserTests
     [Fact]
     public async Task Position_claim_decides_the_position_that_drafts_and_template_grants_see()
     {
-        using var host = new TestHost(configure: PendingFakes.Add);
+        using var host = new TestHost();
         var org = await SeedAsync(host);
         var positionClaim = new Claim(EbysClaimTypes.UserPositionId, org.AExtra.ToString());
 
@@ -72,7 +72,7 @@ public class SignedInUserTests
     [Fact]
     public async Task Proxy_claim_acts_for_the_delegator_once_the_proxy_is_approved()
     {
-        using var host = new TestHost(configure: PendingFakes.Add);
+        using var host = new TestHost();
         var org = await SeedAsync(host);
         Guid proxyId;
         using (var scope = host.Scope(org.A))
@@ -95,11 +95,11 @@ public class SignedInUserTests
     [Fact]
     public async Task No_signed_in_user_and_a_position_of_someone_else_are_refused()
     {
-        using var host = new TestHost(configure: PendingFakes.Add);
+        using var host = new TestHost();
         var org = await SeedAsync(host);
 
         using (var scope = host.Scope())
-            await Assert.ThrowsAsync<UnauthorizedAccessException>(() =>
+            await Assert.ThrowsAsync<InvalidOperationException>(() =>
                 scope.Get<IDocumentService>().SaveDraftAsync(Draft(DocumentType.Internal), org.A, "anonim"));
         await Assert.ThrowsAsync<UnauthorizedAccessException>(() =>
             SaveDraftAsync(host, org.B, claims: new Claim(EbysClaimTypes.UserPositionId, org.APrimary.ToString())));

@@ -14,7 +14,7 @@ public class SmsAutomationTests
         var smsFolder = Directory.CreateTempSubdirectory("ebys-sms-").FullName;
         try
         {
-            using var host = new TestHost(new Dictionary<string, string?> { ["Stubs:SmsFolder"] = smsFolder }, PendingFakes4.Add);
+            using var host = new TestHost(new Dictionary<string, string?> { ["Stubs:SmsFolder"] = smsFolder });
             var user = new User { FirstName = "Mehmet", LastName = "Sms", Email = "m@kurum.gov.tr", PhoneNumber = "+905551112233" };
             using (var seed = host.Scope())
             {

@@ -72,10 +72,10 @@ public sealed class CurrentUserContextService : IUserActorService, IPositionCont
     private async Task<CurrentUser> ResolveAsync(CancellationToken cancellationToken)
     {
         if (!Guid.TryParse(_principal.FindFirst(ClaimTypes.NameIdentifier)?.Value, out var realUserId))
-            throw new UnauthorizedAccessException("Oturum açmış kullanıcı bulunamadı.");
+            throw new InvalidOperationException("Oturum açmış kullanıcı bulunamadı.");
         var realUser = await _uow.Users.GetByIdAsync(realUserId);
         if (realUser is null || !realUser.IsActive)
-            throw new UnauthorizedAccessException("Oturum kullanıcısı bulunamadı veya aktif değil.");
+            throw new InvalidOperationException("Oturum kullanıcısı bulunamadı veya aktif değil.");
 
         var positionId = ReadGuidClaim(EbysClaimTypes.UserPositionId);
         var proxyId = ReadGuidClaim(EbysClaimTypes.ProxyId);
