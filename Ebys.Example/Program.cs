@@ -5,7 +5,9 @@ using System.Security.Claims;
 using Ebys.Application;
 using Ebys.Application.DTOs;
 using Ebys.Application.Services;
+using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
+using Ebys.Domain.Interfaces;
 using Ebys.Infrastructure;
 using Ebys.Infrastructure.Persistence;
 using Ebys.Stubs;
@@ -28,6 +30,12 @@ await using (var setup = provider.CreateAsyncScope())
     var users = setup.ServiceProvider.GetRequiredService<IUserService>();
     if (!(await users.GetAllAsync()).Any())
     {
+        // A user's primary position needs a department and a position definition: the first run
+        // makes one of each.
+        var uow = setup.ServiceProvider.GetRequiredService<IUnitOfWork>();
+        await uow.Departments.AddAsync(new Department { Name = "Yazı İşleri Müdürlüğü", Code = "YIM", CreatedBy = "setup" });
+        await uow.SaveChangesAsync();
+        await setup.ServiceProvider.GetRequiredService<IPositionService>().CreateAsync(new CreatePositionDto("Şef"), "setup");
         var created = await users.CreateAsync(
             new CreateUserDto("Ayşe", "Yılmaz", email, password, null, null, [], null, null, null), "setup");
         Console.WriteLine($"Created user {created.Email} ({created.Id})");
