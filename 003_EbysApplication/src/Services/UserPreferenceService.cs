@@ -125,7 +125,7 @@ public class UserPreferenceService : IUserPreferenceService
             .Select(key => key.Trim())
             .Distinct(StringComparer.OrdinalIgnoreCase)
             .Where(key => PortalWidgetCatalog.DefaultKeys.Contains(key)
-                || key == "draftDocuments" || key == "recentDocuments" || key == "quickActions")
+                || key == "pinnedNotes" || key == "draftDocuments" || key == "recentDocuments" || key == "quickActions")
             .Take(4)
             .ToList();
 
