@@ -72,9 +72,9 @@ public class LegacyLetterheadService : ILetterheadService
             LogoHeight = NormalizeLogoDimension(dto.LogoHeight, 96),
             ShowHeaderText = dto.ShowHeaderText,
             UseFullWidthHeaderBand = dto.UseFullWidthHeaderBand,
-            Line1 = dto.Line1.Trim(),
-            Line2 = dto.Line2.Trim(),
-            Line3 = dto.Line3.Trim(),
+            Line1 = dto.Line1?.Trim() ?? string.Empty,
+            Line2 = dto.Line2?.Trim() ?? string.Empty,
+            Line3 = dto.Line3?.Trim() ?? string.Empty,
             InstitutionCode = dto.InstitutionCode.Trim(),
             FooterAddress = dto.FooterAddress?.Trim(),
             FooterPhone = dto.FooterPhone?.Trim(),
@@ -114,9 +114,9 @@ public class LegacyLetterheadService : ILetterheadService
         entity.LogoHeight = NormalizeLogoDimension(dto.LogoHeight, 96);
         entity.ShowHeaderText = dto.ShowHeaderText;
         entity.UseFullWidthHeaderBand = dto.UseFullWidthHeaderBand;
-        entity.Line1 = dto.Line1.Trim();
-        entity.Line2 = dto.Line2.Trim();
-        entity.Line3 = dto.Line3.Trim();
+        entity.Line1 = dto.Line1?.Trim() ?? string.Empty;
+        entity.Line2 = dto.Line2?.Trim() ?? string.Empty;
+        entity.Line3 = dto.Line3?.Trim() ?? string.Empty;
         entity.InstitutionCode = dto.InstitutionCode.Trim();
         entity.FooterAddress = dto.FooterAddress?.Trim();
         entity.FooterPhone = dto.FooterPhone?.Trim();
