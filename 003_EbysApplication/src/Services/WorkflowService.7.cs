@@ -91,7 +91,8 @@ namespace Ebys.Application.Services
             var decisionActions = (await _uow.DocumentWorkflowActions.FindAsync(x =>
                 x.DocumentId == documentId &&
                 x.SignatoryId != null &&
-                x.ActionType != DocumentWorkflowActionType.Comment)).ToList();
+                x.ActionType != DocumentWorkflowActionType.Comment &&
+                x.ActionType != DocumentWorkflowActionType.Submit)).ToList();
 
             return !decisionActions.Any();
         }
