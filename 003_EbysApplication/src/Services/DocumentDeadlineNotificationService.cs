@@ -34,7 +34,7 @@ public class DocumentDeadlineNotificationService : IDocumentDeadlineNotification
         if (localNow.Hour != 8) return 0;
 
         var today = DateOnly.FromDateTime(localNow);
-        var documents = await _uow.Documents.FindAsync(x => x.Status == DocumentStatus.Approved && x.DeadlineAtUtc.HasValue);
+        var documents = await _uow.Documents.FindAsync(x => x.Status == DocumentStatus.InApproval && x.DeadlineAtUtc.HasValue);
         var sentCount = 0;
         foreach (var document in documents)
         {
