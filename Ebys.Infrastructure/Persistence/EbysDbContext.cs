@@ -1,3 +1,6 @@
+using System.Security.Cryptography;
+using System.Text;
+using Ebys.Application.Authorization;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Entities.Archive;
 using Microsoft.EntityFrameworkCore;
@@ -234,6 +237,23 @@ public class EbysDbContext : DbContext
         // The key of the wet-signature user does not follow the <Navigation>Id naming.
         modelBuilder.Entity<Document>()
             .HasOne(x => x.WetSignatureCompletedByUser).WithMany().HasForeignKey(x => x.WetSignatureCompletedBy);
+
+        // The grantable permissions of PermissionCatalog.All are part of the schema, so a new
+        // database can give them to roles. Ids come from SystemName, so they stay the same in
+        // every database.
+        modelBuilder.Entity<Permission>().HasData(PermissionCatalog.All.Select(x => new Permission
+        {
+            Id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(x.SystemName))),
+            CreatedDate = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc),
+            CreatedBy = "system",
+            Name = x.Name,
+            SystemName = x.SystemName,
+            Description = x.Description,
+            GroupKey = x.GroupKey,
+            GroupName = x.GroupName,
+            SortOrder = x.SortOrder,
+            IsSystem = true
+        }));
 
         // One counter per year and prefix: the number service's upsert relies on this key.
         modelBuilder.Entity<DocumentNumberCounter>()

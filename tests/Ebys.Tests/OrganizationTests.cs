@@ -13,27 +13,24 @@ public class OrganizationTests
     public async Task Saved_permissions_read_back_as_granted_cells_of_the_role_matrix()
     {
         using var host = new TestHost();
+        await TestData.AddPersonAsync(host, "Ali", "Kaya");
         using var scope = host.Scope();
-        var uow = scope.Get<IUnitOfWork>();
-        Permission Make(string name, string system, string group, int order) =>
-            new() { Name = name, SystemName = system, GroupKey = group, GroupName = group == "Doc" ? "Evrak" : "Arşiv", SortOrder = order, CreatedBy = "seed" };
-        var read = Make("Evrak görüntüle", "Document.View", "Doc", 1);
-        var sign = Make("Evrak imzala", "Document.Sign", "Doc", 2);
-        var archive = Make("Arşivi yönet", "Archive.Manage", "Arc", 1);
-        foreach (var permission in new[] { sign, read, archive })
-            await uow.Permissions.AddAsync(permission);
-        await uow.SaveChangesAsync();
-
         var roles = scope.Get<IRoleService>();
-        var role = await roles.CreateAsync(new CreateRoleDto("Evrak Memuru", "  ", [read.Id]), "admin");
-        await roles.SavePermissionsAsync(role.Id, [sign.Id, archive.Id, sign.Id], "admin");
+
+        // A new database holds the whole catalogue, so a role can be given any of it.
+        var blank = (await roles.GetPermissionMatrixAsync()).Groups;
+        Assert.Equal((29, 109), (blank.Count, blank.Sum(x => x.Permissions.Count)));
+        Assert.DoesNotContain(blank.SelectMany(x => x.Permissions), x => x.IsGranted);
+        var catalogue = blank.SelectMany(x => x.Permissions).ToDictionary(x => x.SystemName, x => x.Id);
+        var (read, sign, archive) = (catalogue["Document.View"], catalogue["Document.Sign"], catalogue["Archive.Manage"]);
+
+        var role = await roles.CreateAsync(new CreateRoleDto("Evrak Memuru", "  ", [read]), "admin");
+        await roles.SavePermissionsAsync(role.Id, [sign, archive, sign], "admin");
 
         var matrix = await roles.GetPermissionMatrixAsync(role.Id);
-        Assert.Equal(["Arşiv", "Evrak"], matrix.Groups.Select(x => x.GroupName));
-        var cells = matrix.Groups.SelectMany(x => x.Permissions).ToDictionary(x => x.SystemName, x => x.IsGranted);
-        Assert.Equal(new Dictionary<string, bool> { ["Archive.Manage"] = true, ["Document.View"] = false, ["Document.Sign"] = true }, cells);
-        Assert.Equal(["Document.View", "Document.Sign"], matrix.Groups[1].Permissions.Select(x => x.SystemName));
-        Assert.DoesNotContain((await roles.GetPermissionMatrixAsync()).Groups.SelectMany(x => x.Permissions), x => x.IsGranted);
+        Assert.Equal(["Archive.Manage", "Document.Sign"], matrix.Groups.SelectMany(x => x.Permissions).Where(x => x.IsGranted).Select(x => x.SystemName));
+        var documents = matrix.Groups.Single(x => x.GroupKey == "Document").Permissions;
+        Assert.Equal(["Document.View", "Document.ViewAll"], documents.Take(2).Select(x => x.SystemName));
 
         var detail = await roles.GetByIdAsync(role.Id);
         Assert.Null(detail.Description);
@@ -41,6 +38,11 @@ public class OrganizationTests
         Assert.Equal(2, Assert.Single(await roles.GetAllAsync()).PermissionCount);
         await Assert.ThrowsAsync<InvalidOperationException>(() => roles.SavePermissionsAsync(role.Id, [Guid.NewGuid()], "admin"));
         await Assert.ThrowsAsync<InvalidOperationException>(() => roles.CreateAsync(new CreateRoleDto(" evrak memuru ", null, []), "admin"));
+
+        // The user service mirrors the user's role onto the primary position: still one holder.
+        await scope.Get<IUserService>().CreateAsync(new CreateUserDto("Ayşe", "Yılmaz", "ayse@kurum.gov.tr", "Ebys.12345", null, null, [role.Id], null, null, null), "admin");
+        Assert.Equal(1, (await roles.GetByIdAsync(role.Id)).UserCount);
+        Assert.Equal(1, Assert.Single(await roles.GetAllAsync()).UserCount);
     }
 
     [Fact]

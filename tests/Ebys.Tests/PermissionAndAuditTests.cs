@@ -8,15 +8,13 @@ namespace Ebys.Tests;
 
 public class PermissionAndAuditTests
 {
-    /// <summary>A user, a department and the Archive.Manage permission (granted to nobody yet).</summary>
+    /// <summary>A user, a department and the catalogue's Archive.Manage permission (granted to nobody yet).</summary>
     internal static async Task<(Guid UserId, Guid DepartmentId, Guid PermissionId)> SeedAsync(TestHost host)
     {
         using var scope = host.Scope();
         var uow = scope.Get<IUnitOfWork>();
         var person = await TestData.AddPersonAsync(host, "Ayşe", "Yılmaz", departmentName: "Arşiv Birimi");
-        var permission = new Permission { Name = "Arşivi yönet", SystemName = "Archive.Manage", GroupKey = "Archive", GroupName = "Arşiv", CreatedBy = "test" };
-        await uow.Permissions.AddAsync(permission);
-        await uow.SaveChangesAsync();
+        var permission = Assert.Single(await uow.Permissions.FindAsync(x => x.SystemName == "Archive.Manage"));
         return (person.UserId, person.DepartmentId, permission.Id);
     }
 

@@ -29,15 +29,17 @@ public class RoleService : IRoleService
         var positionRoles = (await _uow.UserPositionRoles.GetAllAsync()).ToList();
         var rolePermissions = (await _uow.RolePermissions.GetAllAsync()).ToList();
 
-        // Distinct guards against duplicate assignment rows, so a user listed twice under one role
-        // counts once.
+        // A position role counts for the user who holds the position. Distinct guards against
+        // duplicate rows and against the roles UserService mirrors onto the primary position, so a
+        // user holding one role both ways counts once.
+        var positionUserIds = (await _uow.UserPositions.GetAllAsync()).ToDictionary(x => x.Id, x => x.UserId);
         var userCounts = userRoles
+            .Select(x => (x.RoleId, x.UserId))
+            .Concat(positionRoles
+                .Where(x => positionUserIds.ContainsKey(x.UserPositionId))
+                .Select(x => (x.RoleId, UserId: positionUserIds[x.UserPositionId])))
             .GroupBy(x => x.RoleId)
             .ToDictionary(x => x.Key, x => x.Select(y => y.UserId).Distinct().Count());
-
-        var positionRoleCounts = positionRoles
-            .GroupBy(x => x.RoleId)
-            .ToDictionary(x => x.Key, x => x.Select(y => y.UserPositionId).Distinct().Count());
 
         var permissionCounts = rolePermissions
             .GroupBy(x => x.RoleId)
@@ -48,7 +50,7 @@ public class RoleService : IRoleService
             .Select(role => new RoleDto(role.Id, role.Name, role.Description)
             {
                 IsSystem = role.IsSystem,
-                UserCount = userCounts.GetValueOrDefault(role.Id) + positionRoleCounts.GetValueOrDefault(role.Id),
+                UserCount = userCounts.GetValueOrDefault(role.Id),
                 PermissionCount = permissionCounts.TryGetValue(role.Id, out var permissionCount) ? permissionCount : 0
             })
             .ToList();
@@ -245,20 +247,20 @@ public class RoleService : IRoleService
             .Select(x => x.Id)
             .ToList();
 
-        var userRoleCount = (await _uow.UserRoles.FindAsync(x => x.RoleId == role.Id))
-            .Select(x => x.UserId)
-            .Distinct()
-            .Count();
-
-        var positionRoleCount = (await _uow.UserPositionRoles.FindAsync(x => x.RoleId == role.Id))
+        var positionIds = (await _uow.UserPositionRoles.FindAsync(x => x.RoleId == role.Id))
             .Select(x => x.UserPositionId)
+            .ToList();
+
+        var userCount = (await _uow.UserRoles.FindAsync(x => x.RoleId == role.Id))
+            .Select(x => x.UserId)
+            .Concat((await _uow.UserPositions.FindAsync(x => positionIds.Contains(x.Id))).Select(x => x.UserId))
             .Distinct()
             .Count();
 
         return new RoleDetailDto(role.Id, role.Name, role.Description)
         {
             IsSystem = role.IsSystem,
-            UserCount = userRoleCount + positionRoleCount,
+            UserCount = userCount,
             PermissionCount = selectedPermissionIds.Count,
             SelectedPermissionIds = selectedPermissionIds,
             PermissionMatrix = matrix
