@@ -31,8 +31,13 @@ public class ESignatureTests
         using (var scope = host.Scope(userId))
         {
             var documents = scope.Get<IDocumentService>();
-            await documents.SignDocumentAsync(documentId, hash, "1234", userId);
+            var returned = await documents.SignDocumentAsync(documentId, hash, "1234", userId);
             Assert.True(await documents.VerifySignedDocumentAsync(documentId));
+            foreach (var read in new[] { returned, await documents.GetByIdAsync(documentId) })
+            {
+                Assert.Equal((true, 1, "Zeynep İmza"), (read.IsElectronicallySigned, read.SignatureCount, read.SignedByUserFullName));
+                Assert.False(string.IsNullOrEmpty(read.SignatureCertificateSubject));
+            }
         }
 
         using (var scope = host.Scope(userId))

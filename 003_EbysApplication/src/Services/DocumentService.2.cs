@@ -354,6 +354,32 @@ public partial class DocumentService : IDocumentService
         document.SignatureAlgorithm = result.SignatureAlgorithm;
         document.UpdatedBy = signedByUserId.ToString();
 
+        // The document reads its signatures from DocumentSignature rows, so the signature is also
+        // recorded there, with the signer's name and certificate copied at signing time.
+        var signer = await _uow.Users.GetByIdAsync(signedByUserId);
+        var certificate = result.CertificateInfo;
+        await _uow.DocumentSignatures.AddAsync(new DocumentSignature
+        {
+            DocumentId = document.Id,
+            OrderIndex = (await _uow.DocumentSignatures.FindAsync(x => x.DocumentId == document.Id)).Select(x => x.OrderIndex).DefaultIfEmpty(0).Max() + 1,
+            UserId = signedByUserId,
+            UserFullName = signer?.FullName ?? string.Empty,
+            CertificateSubject = document.SignatureCertificateSubject,
+            CertificateIssuer = certificate.Issuer,
+            CertificateSerialNumber = certificate.SerialNumber,
+            CertificateThumbprint = certificate.Thumbprint,
+            CertificateValidFrom = certificate.ValidFrom,
+            CertificateValidTo = certificate.ValidTo,
+            SignatureData = result.SignedDocumentBytes,
+            SignatureAlgorithm = result.SignatureAlgorithm,
+            SignatureType = result.SignatureType ?? "CAdES-BES",
+            HasTimestamp = result.HasTimestamp,
+            TimestampDate = result.TimestampDate,
+            TimestampServer = result.TimestampServer,
+            SignedAt = document.SignedAt.Value,
+            CreatedBy = document.UpdatedBy
+        });
+
         this._uow.Documents.Update(document);
         await this._uow.SaveChangesAsync();
 
