@@ -73,6 +73,16 @@ public class DocumentJobsTests : IDisposable
         Assert.Equal((DocumentDispatchScheduleStatus.Failed, 1), (rows[unsigned.Id].Status, rows[unsigned.Id].AttemptCount));
         Assert.Contains("imzacı", rows[unsigned.Id].ErrorMessage);
         Assert.Equal(DocumentStatus.Draft, (await job.Get<IDocumentService>().GetByIdAsync(unsigned.Id)).Status);
+
+        // The hour passes for the ready draft: the scheduler, with no one signed in, sends it for approval.
+        rows[ready.Id].ScheduledForUtc = DateTime.UtcNow.AddMinutes(-1);
+        await job.Get<IUnitOfWork>().SaveChangesAsync();
+        Assert.Equal(1, await job.Get<IDocumentWorkflowScheduleService>().ProcessDueAsync("zamanlayıcı"));
+        Assert.Equal(DocumentDispatchScheduleStatus.Completed, rows[ready.Id].Status);
+        Assert.Contains(await job.Get<IUnitOfWork>().Notifications.GetAllAsync(), x => x.UserId == signer.UserId);
+        using var reader = _host.Scope(owner.UserId);
+        var history = await reader.Get<IWorkflowService>().GetDocumentHistoryAsync(ready.Id, owner.UserId);
+        Assert.Contains(history!.TimelineItems, x => x.PerformedBy == "zamanlayıcı");
     }
 
     [Fact]

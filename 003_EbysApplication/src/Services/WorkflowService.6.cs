@@ -57,8 +57,17 @@ public partial class WorkflowService : IWorkflowService
         }
 
         // The acting user and position come from the current actor context, not from userId, so
-        // records made under a proxy keep who really acted.
-        var actorContext = await _userActorService.GetCurrentAsync();
+        // records made under a proxy keep who really acted. Background work (a scheduled dispatch)
+        // has no actor context; its line is then written under the caller's actor text.
+        UserActorContextDto? actorContext = null;
+        try
+        {
+            actorContext = await _userActorService.GetCurrentAsync();
+        }
+        catch (InvalidOperationException)
+        {
+            // Background/system work is still logged without an interactive actor context.
+        }
         // The target's position is looked up at logging time; if none resolves,
         // TargetUserPositionId stays null.
         var targetResolved = targetUserId.HasValue
@@ -69,17 +78,17 @@ public partial class WorkflowService : IWorkflowService
         {
             DocumentId = documentId,
             UserId = userId,
-            UserPositionId = actorContext.ActiveUserPositionId,
+            UserPositionId = actorContext?.ActiveUserPositionId,
             ActionType = actionType,
             Note = string.IsNullOrWhiteSpace(note) ? null : note.Trim(),
             SignatoryId = signatoryId,
             TargetUserId = targetUserId,
             TargetUserPositionId = targetResolved?.UserPosition.Id,
-            ActedByUserId = actorContext.RealUserId,
-            ActedByFullName = actorContext.ActorFullName,
-            ActedByTitle = actorContext.ActorTitleDisplay,
-            ActedByDepartment = actorContext.ActorDepartmentName,
-            ActedByPosition = actorContext.ActivePositionName,
+            ActedByUserId = actorContext?.RealUserId,
+            ActedByFullName = actorContext?.ActorFullName ?? createdBy,
+            ActedByTitle = actorContext?.ActorTitleDisplay,
+            ActedByDepartment = actorContext?.ActorDepartmentName,
+            ActedByPosition = actorContext?.ActivePositionName,
             CreatedBy = createdBy
         });
     }
