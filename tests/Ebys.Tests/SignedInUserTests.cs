@@ -90,6 +90,15 @@ public class SignedInUserTests
         Assert.Equal(org.APrimary, draft.OwnerUserPositionId);
         Assert.Equal(org.B, draft.CreatedByActorUserId);
         Assert.Equal("Burak Demir", draft.CreatedByActorFullName);
+
+        // The proxy's dates are local time (CI runs this under Europe/Istanbul too): once its end has passed, the claim is refused.
+        using (var scope = host.Scope())
+        {
+            var uow = scope.Get<IUnitOfWork>();
+            (await uow.UserProxies.GetByIdAsync(proxyId))!.EndDate = DateTime.Now.AddMinutes(-30);
+            await uow.SaveChangesAsync();
+        }
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => SaveDraftAsync(host, org.B, owner: org.A, claims: proxyClaim));
     }
 
     [Fact]

@@ -56,8 +56,10 @@ public sealed class ActivePositionService : IActivePositionService
             var proxy = await _uow.UserProxies.GetByIdAsync(proxyId.Value);
             // The proxy must link exactly this delegatee, delegator and delegated position, be
             // approved, and be within its dates. EndDate is inclusive here, whereas a position's
-            // EndAtUtc is exclusive.
-            if (proxy == null || proxy.DelegateeUserId != realUserId || proxy.DelegatorUserId != effectiveUserId || proxy.DelegatedUserPositionId != position.Id || !proxy.IsApproved || proxy.StartDate > now || proxy.EndDate < now)
+            // EndAtUtc is exclusive. Proxy dates are stored in local time (UserProxyService), so
+            // they are compared with the local clock.
+            var localNow = DateTime.Now;
+            if (proxy == null || proxy.DelegateeUserId != realUserId || proxy.DelegatorUserId != effectiveUserId || proxy.DelegatedUserPositionId != position.Id || !proxy.IsApproved || proxy.StartDate > localNow || proxy.EndDate < localNow)
                 return null;
         }
         else if (realUserId != effectiveUserId)
