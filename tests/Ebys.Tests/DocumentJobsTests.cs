@@ -148,7 +148,7 @@ public class DocumentJobsTests : IDisposable
         var approval = await validator.ValidateAsync(valid with { DocumentType = DocumentType.Approval, Signatories = [new(Guid.NewGuid(), SignatoryType.Paraphing, 1)] });
 
         Assert.True((await validator.ValidateAsync(valid)).IsValid);
-        Assert.Equal(nameof(CreateDocumentDto.Subject), Assert.Single(emptySubject.Errors).PropertyName);
+        Assert.Equal((nameof(CreateDocumentDto.Subject), "Konu zorunludur."), (Assert.Single(emptySubject.Errors).PropertyName, emptySubject.Errors[0].ErrorMessage));
         Assert.Equal("Olur Evrakı için en az bir imzacı eklenmelidir.", Assert.Single(approval.Errors).ErrorMessage);
     }
 

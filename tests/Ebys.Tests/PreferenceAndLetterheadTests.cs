@@ -88,7 +88,10 @@ public class PreferenceAndLetterheadTests
         Assert.True((await validator.ValidateAsync(Letterhead("Genel Antet", true, line1: null))).IsValid);
 
         var noCode = await validator.ValidateAsync(Letterhead("Genel Antet", true, code: " "));
-        Assert.Equal(nameof(CreateLetterheadDto.InstitutionCode), Assert.Single(noCode.Errors).PropertyName);
+        Assert.Equal((nameof(CreateLetterheadDto.InstitutionCode), "Kurum kodu zorunludur."), (Assert.Single(noCode.Errors).PropertyName, noCode.Errors[0].ErrorMessage));
+        // The "required" message belongs to the empty value, not to the length rule.
+        var longName = await validator.ValidateAsync(Letterhead(new string('A', 151), true));
+        Assert.DoesNotContain("zorunlu", Assert.Single(longName.Errors).ErrorMessage);
         var wide = await validator.ValidateAsync(Letterhead("Genel Antet", true) with { LogoWidth = 221, FooterEmail = "posta" });
         Assert.Equal([nameof(CreateLetterheadDto.LogoWidth), nameof(CreateLetterheadDto.FooterEmail)], wide.Errors.Select(x => x.PropertyName));
     }

@@ -8,7 +8,7 @@ namespace Ebys.Application.Validators
     {
         public CreateCalendarEntryValidator()
         {
-            RuleFor(x => x.Title).NotEmpty().MaximumLength(200).WithMessage("Görev başlığı zorunludur.");
+            RuleFor(x => x.Title).NotEmpty().WithMessage("Görev başlığı zorunludur.").MaximumLength(200);
             RuleFor(x => x.Description).MaximumLength(2000).When(x => !string.IsNullOrWhiteSpace(x.Description));
             // NotEmpty rejects the default value, so an unset date fails.
             RuleFor(x => x.EntryDate).NotEmpty().WithMessage("Tarih zorunludur.");

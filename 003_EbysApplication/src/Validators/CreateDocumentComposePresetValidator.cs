@@ -12,12 +12,12 @@ public class CreateDocumentComposePresetValidator : AbstractValidator<CreateDocu
     {
         RuleFor(x => x.Name)
             .NotEmpty()
-            .MaximumLength(150)
-            .WithMessage("Preset adı zorunludur.");
+            .WithMessage("Preset adı zorunludur.")
+            .MaximumLength(150);
 
         RuleFor(x => x.Subject)
             .NotEmpty()
-            .MaximumLength(500)
-            .WithMessage("Konu zorunludur.");
+            .WithMessage("Konu zorunludur.")
+            .MaximumLength(500);
     }
 }

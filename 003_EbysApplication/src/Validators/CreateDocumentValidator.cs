@@ -10,13 +10,13 @@ public class CreateDocumentValidator : AbstractValidator<CreateDocumentDto>
     {
         RuleFor(x => x.Title)
             .NotEmpty()
-            .MaximumLength(500)
-            .WithMessage("Başlık/Hitap zorunludur.");
+            .WithMessage("Başlık/Hitap zorunludur.")
+            .MaximumLength(500);
 
         RuleFor(x => x.Subject)
             .NotEmpty()
-            .MaximumLength(500)
-            .WithMessage("Konu zorunludur.");
+            .WithMessage("Konu zorunludur.")
+            .MaximumLength(500);
 
         RuleFor(x => x.Content)
             .NotEmpty()

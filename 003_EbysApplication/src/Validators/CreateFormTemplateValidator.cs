@@ -11,7 +11,7 @@ public class CreateFormTemplateValidator : AbstractValidator<CreateFormTemplateD
 {
     public CreateFormTemplateValidator()
     {
-        RuleFor(x => x.Name).NotEmpty().MaximumLength(150).WithMessage("Form şablonu adı zorunludur.");
+        RuleFor(x => x.Name).NotEmpty().WithMessage("Form şablonu adı zorunludur.").MaximumLength(150);
         RuleFor(x => x.Description).MaximumLength(500).When(x => !string.IsNullOrWhiteSpace(x.Description));
         RuleFor(x => x.TemplateFilePath).NotEmpty().WithMessage("Şablon DOCX dosyası zorunludur.");
         RuleFor(x => x.TemplateOriginalFileName).NotEmpty().MaximumLength(255);

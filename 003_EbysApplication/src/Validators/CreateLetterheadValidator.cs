@@ -13,8 +13,8 @@ public class CreateLetterheadValidator : AbstractValidator<CreateLetterheadDto>
     public CreateLetterheadValidator()
     {
         RuleFor(x => x.Name)
-            .NotEmpty().MaximumLength(150)
-            .WithMessage("Antet adı zorunludur.");
+            .NotEmpty().WithMessage("Antet adı zorunludur.")
+            .MaximumLength(150);
 
         // IsInEnum rejects numeric values that are not defined members, such as a cast integer.
         RuleFor(x => x.TemplateType)
@@ -40,8 +40,8 @@ public class CreateLetterheadValidator : AbstractValidator<CreateLetterheadDto>
 
         // The institution code is required, unlike the other footer and header fields.
         RuleFor(x => x.InstitutionCode)
-            .NotEmpty().MaximumLength(30)
-            .WithMessage("Kurum kodu zorunludur.");
+            .NotEmpty().WithMessage("Kurum kodu zorunludur.")
+            .MaximumLength(30);
 
         RuleFor(x => x.FooterAddress)
             .MaximumLength(500)

@@ -11,8 +11,8 @@ public class CreateSdpCodeValidator : AbstractValidator<CreateSdpCodeDto>
 {
     public CreateSdpCodeValidator()
     {
-        RuleFor(x => x.Code).NotEmpty().MaximumLength(100).WithMessage("SDP kodu zorunludur.");
-        RuleFor(x => x.Name).NotEmpty().MaximumLength(500).WithMessage("SDP adı zorunludur.");
+        RuleFor(x => x.Code).NotEmpty().WithMessage("SDP kodu zorunludur.").MaximumLength(100);
+        RuleFor(x => x.Name).NotEmpty().WithMessage("SDP adı zorunludur.").MaximumLength(500);
     }
 }
 

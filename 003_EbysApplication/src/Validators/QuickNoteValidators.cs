@@ -10,13 +10,13 @@ public class CreateQuickNoteValidator : AbstractValidator<CreateQuickNoteDto>
         // Titles are capped at 200 characters, the same limit as calendar entry titles.
         RuleFor(x => x.Title)
             .NotEmpty()
-            .MaximumLength(200)
-            .WithMessage("Not başlığı zorunludur.");
+            .WithMessage("Not başlığı zorunludur.")
+            .MaximumLength(200);
 
         RuleFor(x => x.Content)
             .NotEmpty()
-            .MaximumLength(4000)
-            .WithMessage("Not içeriği zorunludur.");
+            .WithMessage("Not içeriği zorunludur.")
+            .MaximumLength(4000);
 
         // Null or blank colours pass; only a non-blank value is limited to 32 characters.
         RuleFor(x => x.Color)
@@ -37,13 +37,13 @@ public class UpdateQuickNoteValidator : AbstractValidator<UpdateQuickNoteDto>
 
         RuleFor(x => x.Title)
             .NotEmpty()
-            .MaximumLength(200)
-            .WithMessage("Not başlığı zorunludur.");
+            .WithMessage("Not başlığı zorunludur.")
+            .MaximumLength(200);
 
         RuleFor(x => x.Content)
             .NotEmpty()
-            .MaximumLength(4000)
-            .WithMessage("Not içeriği zorunludur.");
+            .WithMessage("Not içeriği zorunludur.")
+            .MaximumLength(4000);
 
         RuleFor(x => x.Color)
             .MaximumLength(32)

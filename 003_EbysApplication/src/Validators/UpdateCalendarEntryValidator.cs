@@ -11,8 +11,8 @@ public class UpdateCalendarEntryValidator : AbstractValidator<UpdateCalendarEntr
 
         RuleFor(x => x.Title)
             .NotEmpty()
-            .MaximumLength(200)
-            .WithMessage("Görev başlığı zorunludur.");
+            .WithMessage("Görev başlığı zorunludur.")
+            .MaximumLength(200);
 
         // Null, empty or whitespace-only descriptions skip the length check entirely; only text
         // with visible characters is held to 2000.

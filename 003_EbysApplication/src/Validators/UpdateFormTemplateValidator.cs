@@ -10,7 +10,7 @@ namespace Ebys.Application.Validators
         public UpdateFormTemplateValidator()
         {
             RuleFor(x => x.Id).NotEmpty();
-            RuleFor(x => x.Name).NotEmpty().MaximumLength(150).WithMessage("Form şablonu adı zorunludur.");
+            RuleFor(x => x.Name).NotEmpty().WithMessage("Form şablonu adı zorunludur.").MaximumLength(150);
             // Optional texts get their length checked only when they hold non-whitespace text.
             RuleFor(x => x.Description).MaximumLength(500).When(x => !string.IsNullOrWhiteSpace(x.Description));
             RuleFor(x => x.TemplateFilePath).NotEmpty().WithMessage("Şablon DOCX dosyası zorunludur.");
