@@ -27,6 +27,10 @@ public class ArchiveMetadataAndSearchTests
         // The engine reads the type back from the stored field.
         Assert.Equal(DynamicFieldDataType.Integer, number.DataType);
         Assert.Equal(DynamicFieldDataType.Select, state.DataType);
+        // An update keeps the key and takes the new placeholder, help text and sort order.
+        await definitions.UpdateFieldAsync(new UpdateArchiveDefinitionFieldDto(state.Id, "yeni_anahtar", "Durum", DynamicFieldDataType.Select, "Seçiniz", "Dosyanın durumu", "[\"Açık\",\"Kapalı\"]", true, 5), userId, "Ayşe Yılmaz");
+        var updated = (await definitions.GetAsync()).Fields.Single(x => x.Id == state.Id);
+        Assert.Equal(("durum", "Seçiniz", "Dosyanın durumu", 5), (updated.FieldKey, updated.Placeholder, updated.HelpText, updated.SortOrder));
 
         var group = await hierarchy.CreateFolderGroupAsync(new CreateArchiveFolderGroupDto(departmentId, "G1", "Genel Yazışmalar"), userId, "Ayşe Yılmaz");
         await definitions.SetFolderGroupFieldsAsync(group.Id, [number.Id, state.Id], userId, "Ayşe Yılmaz", requiredIds: [number.Id]);

@@ -73,7 +73,8 @@ public class PreferenceAndLetterheadTests
         Assert.Equal(second.Id, (await letterheads.GetDefaultAsync()).Id);
         Assert.Equal([(true, "Logolu Antet"), (false, "Genel Antet")], (await letterheads.GetAllAsync()).Select(x => (x.IsDefault, x.Name)));
 
-        await Assert.ThrowsAsync<InvalidOperationException>(() => letterheads.CreateAsync(Letterhead("Genel Antet", false), "admin"));
+        var taken = await Assert.ThrowsAsync<InvalidOperationException>(() => letterheads.CreateAsync(Letterhead(" Genel Antet", false), "admin"));
+        Assert.Equal("Bu adla bir antet zaten var.", taken.Message);
         await letterheads.DeleteAsync(second.Id, "admin");
         // With no default left, any active letterhead serves.
         Assert.Equal(first.Id, (await letterheads.GetDefaultAsync()).Id);

@@ -92,5 +92,7 @@ public class TemplateFormattingAndValidationTests
         var issues = scope.Get<ITemplateValidationService>().Validate(fields, layout, FormTemplateSourceMode.VisualLayout, ["ad", "tarih"]);
 
         Assert.Equal(["duplicate-field", "missing-choice-options", "unknown-data-source", "unknown-field-reference", "undefined-placeholder"], issues.Select(x => x.Code));
+        // A key with surrounding spaces still defines its placeholder.
+        Assert.Empty(scope.Get<ITemplateValidationService>().Validate([new(" basvuru_sahibi ", "Başvuru sahibi", FormFieldType.Text, true)], null, FormTemplateSourceMode.LegacyDocx, ["basvuru_sahibi"]));
     }
 }

@@ -190,12 +190,11 @@ public sealed class ArchiveDefinitionService : IArchiveDefinitionService
         ValidateField(dto.FieldKey, dto.Label, dto.Placeholder, dto.HelpText, dto.SortOrder);
         ValidateOptions(dto.DataType, dto.Options);
         var field = await _uow.DynamicSchemaFields.GetByIdAsync(dto.Id) ?? throw new InvalidOperationException("Üst veri alanı bulunamadı.");
-        // Only the label, data type and options change; key, placeholder, help text, required flag
-        // and sort order are kept from the stored field even though they are validated on the
-        // input.
+        // The key and the required flag (set per binding) are kept from the stored field; the
+        // rest comes from the input.
         field.DataType = dto.DataType;
         await _schemas.UpdateFieldAsync(new UpdateDynamicSchemaFieldDto(field.Id, field.SchemaId, field.FieldKey, dto.Label, FieldType(dto.DataType),
-            field.Placeholder, field.HelpText, dto.Options, field.IsRequired, field.SortOrder), actor);
+            dto.Placeholder, dto.HelpText, dto.Options, field.IsRequired, dto.SortOrder), actor);
         await AuditAsync("ArchiveMetadataFieldUpdated", "DynamicSchemaField", field.Id, userId, actor, ipAddress);
     }
 

@@ -50,9 +50,8 @@ public class LegacyLetterheadService : ILetterheadService
 
     public async Task<LetterheadDto> CreateAsync(CreateLetterheadDto dto, string createdBy)
     {
-        // The name is compared before trimming, so "Antet" and " Antet" are treated as different
-        // names here even though the stored name is trimmed.
-        var exists = await _uow.Letterheads.FirstOrDefaultAsync(x => x.Name == dto.Name) is not null;
+        // The name is compared trimmed, as it is stored, so "Antet" and " Antet" are the same name.
+        var exists = await _uow.Letterheads.FirstOrDefaultAsync(x => x.Name == dto.Name.Trim()) is not null;
         if (exists)
             throw new InvalidOperationException("Bu adla bir antet zaten var.");
 
@@ -96,7 +95,7 @@ public class LegacyLetterheadService : ILetterheadService
         var entity = await _uow.Letterheads.GetByIdAsync(dto.Id)
             ?? throw new InvalidOperationException("Antet bulunamadi.");
 
-        var duplicate = await _uow.Letterheads.FirstOrDefaultAsync(x => x.Name == dto.Name && x.Id != dto.Id);
+        var duplicate = await _uow.Letterheads.FirstOrDefaultAsync(x => x.Name == dto.Name.Trim() && x.Id != dto.Id);
         if (duplicate is not null)
             throw new InvalidOperationException("Bu adla bir antet zaten var.");
 

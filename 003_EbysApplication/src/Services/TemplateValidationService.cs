@@ -85,9 +85,9 @@ public sealed class TemplateValidationService : ITemplateValidationService
         // The layout is checked only in visual layout mode, so layoutJson is ignored otherwise.
         if (sourceMode == FormTemplateSourceMode.VisualLayout)
             ValidateLayout(layoutJson, source, issues);
-        // Unlike the duplicate check, this set is built from untrimmed keys, so a key with
-        // surrounding spaces will not match a placeholder.
-        var knownKeys = source.Select(x => x.Key).Where(x => !string.IsNullOrWhiteSpace(x)).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        // Like the duplicate check, this set is built from trimmed keys, so a key with
+        // surrounding spaces still matches its placeholder.
+        var knownKeys = source.Where(x => !string.IsNullOrWhiteSpace(x.Key)).Select(x => x.Key.Trim()).ToHashSet(StringComparer.OrdinalIgnoreCase);
         foreach (string placeholder in discoveredPlaceholders ?? [])
         {
             // A placeholder is defined if it matches a field key or any field's legacy alias,
