@@ -44,6 +44,8 @@ public class DocumentToolsTests : IDisposable
         Assert.True(await locks.TryAcquireAsync(draft.Id, owner.UserId, "Ayşe Yılmaz"));
         Assert.False(await locks.TryAcquireAsync(draft.Id, other.UserId, "Burak Demir"));
         var held = await locks.GetActiveLockAsync(draft.Id, other.UserId);
+        // The holder sees the lock as their own on the document too.
+        Assert.True((await scope.Get<IDocumentService>().GetByIdAsync(draft.Id)).ActiveLock!.IsOwnedByCurrentUser);
         await locks.ReleaseAsync(draft.Id, other.UserId, "burak");
         Assert.True(await locks.HasLockAsync(draft.Id, owner.UserId));
         await locks.ReleaseAsync(draft.Id, owner.UserId, "ayse");

@@ -191,9 +191,18 @@ public partial class DocumentService : IDocumentService
             x => x.DocumentId == doc.Id && x.ReleasedAt == null);
         DocumentLockDto? activeLock = null;
         // Only the lock row with a null ReleasedAt counts as active; if there is none, ActiveLock
-        // stays null. The last argument is always false here.
+        // stays null. The lock is owned by the current user when the signed-in user holds it, as
+        // DocumentLockService reports it; with no signed-in user it is nobody's.
         if (activeLockRow is not null)
         {
+            Guid? currentUserId = null;
+            try
+            {
+                currentUserId = (await _userActorService.GetCurrentAsync()).EffectiveUserId;
+            }
+            catch (InvalidOperationException)
+            {
+            }
             var lockedByUser = await _uow.Users.GetByIdAsync(activeLockRow.LockedByUserId);
             activeLock = new DocumentLockDto(
                 activeLockRow.Id,
@@ -201,7 +210,7 @@ public partial class DocumentService : IDocumentService
                 activeLockRow.LockedByUserId,
                 lockedByUser?.DisplayName ?? lockedByUser?.FullName ?? "Bilinmeyen kullanıcı",
                 activeLockRow.LockedAt,
-                false);
+                activeLockRow.LockedByUserId == currentUserId);
         }
 
         var metadataItemDtos = new List<DocumentMetadataItemDto>();
