@@ -1,7 +1,9 @@
 using Ebys.Application.DTOs;
 using Ebys.Application.Services;
+using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
+using Ebys.Stubs;
 
 namespace Ebys.Tests;
 
@@ -58,6 +60,32 @@ public class AutomationTests
         var log = Assert.Single(await scope.Get<IUnitOfWork>().AutomationExecutionLogs.GetAllAsync());
         Assert.False(log.IsSuccess);
         Assert.False(string.IsNullOrWhiteSpace(log.ErrorMessage));
+    }
+
+    [Fact]
+    public async Task An_automation_email_names_the_document_by_its_number()
+    {
+        var mailFolder = Directory.CreateTempSubdirectory("ebys-mail-").FullName;
+        await using var sink = new SmtpSink(mailFolder, port: 0);
+        using var host = new TestHost();
+        var burak = await TestData.AddPersonAsync(host, "Burak", "Demir");
+        using var scope = host.Scope(burak.UserId);
+        var settings = scope.Get<ISystemSettingService>();
+        await settings.SaveEmailSenderSettingsAsync(new EmailSenderSettingsDto { IsEnabled = true, SmtpHost = "127.0.0.1", SmtpPort = sink.Port, EnableSsl = false, FromAddress = "ebys@kurum.gov.tr" }, null, "admin");
+        await settings.SaveNotificationTemplateSettingsAsync(new NotificationTemplateSettingsDto { SubjectTemplate = "{{DocumentNumber}} numaralı evrak" }, null, "admin");
+        var document = new Document { DocumentNumber = "E-2024-0042", Title = "Kira", Subject = "Kira sözleşmesi", CreatedBy = "test" };
+        var uow = scope.Get<IUnitOfWork>();
+        await uow.Documents.AddAsync(document);
+        await uow.SaveChangesAsync();
+        await scope.Get<IAutomationRuleService>().CreateAsync(
+            Rule(AutomationScope.Personal, "Kira e-postası", AutomationTriggerType.IncomingRegistered, AutomationActionType.SendEmail, burak.UserId, null), burak.UserId, "Burak Demir", false);
+
+        var context = new AutomationEvaluationContextDto { Subject = "Kira sözleşmesi", DocumentType = DocumentType.Incoming, DocumentId = document.Id };
+        Assert.Empty((await scope.Get<IAutomationExecutionService>().ExecuteTriggerAsync(AutomationTriggerType.IncomingRegistered, context, burak.UserId, "Burak Demir")).Errors);
+
+        var mail = await File.ReadAllTextAsync(Assert.Single(Directory.GetFiles(mailFolder, "*.eml")));
+        Assert.Equal("E-2024-0042 numaralı evrak", NotificationEmailTests.DecodedSubject(mail));
+        Directory.Delete(mailFolder, true);
     }
 
     [Fact]

@@ -71,7 +71,7 @@ public class NotificationEmailTests
     }
 
     /// <summary>The Subject header, unfolded, with its RFC 2047 encoded words decoded.</summary>
-    private static string DecodedSubject(string mail)
+    internal static string DecodedSubject(string mail)
     {
         var header = Regex.Match(mail, @"^Subject: (.*(?:\r\n[ \t].*)*)", RegexOptions.Multiline).Groups[1].Value;
         var words = Regex.Matches(header, @"=\?utf-8\?([BQ])\?([^?]*)\?=", RegexOptions.IgnoreCase);

@@ -268,10 +268,11 @@ public class AutomationExecutionService : IAutomationExecutionService
     private async Task SendEmailAsync(string toEmail, AutomationTriggerType triggerType, AutomationEvaluationContextDto context, string? customMessage)
     {
         var templateSettings = await _systemSettingService.GetNotificationTemplateSettingsAsync();
-        var subject = ApplyTemplate(templateSettings.SubjectTemplate, triggerType, context, customMessage);
+        var documentNumber = context.DocumentId is { } documentId ? (await _uow.Documents.GetByIdAsync(documentId))?.DocumentNumber : null;
+        var subject = ApplyTemplate(templateSettings.SubjectTemplate, triggerType, context, customMessage, documentNumber);
         // Only the body placeholders are HTML-encoded. The subject gets raw values because it is
         // not HTML.
-        var html = ApplyTemplate(templateSettings.HtmlTemplate, triggerType, context, customMessage, value => WebUtility.HtmlEncode(value));
+        var html = ApplyTemplate(templateSettings.HtmlTemplate, triggerType, context, customMessage, documentNumber, value => WebUtility.HtmlEncode(value));
 
         await _emailSender.SendAsync(new SendEmailMessageDto(toEmail, subject, html));
     }
@@ -629,9 +630,10 @@ public class AutomationExecutionService : IAutomationExecutionService
         string? template,
         AutomationTriggerType triggerType,
         AutomationEvaluationContextDto context,
-        string? customMessage)
+        string? customMessage,
+        string? documentNumber)
     {
-        return ApplyTemplate(template, triggerType, context, customMessage, static value => value);
+        return ApplyTemplate(template, triggerType, context, customMessage, documentNumber, static value => value);
     }
 
     private static string ApplyTemplate(
@@ -639,15 +641,16 @@ public class AutomationExecutionService : IAutomationExecutionService
         AutomationTriggerType triggerType,
         AutomationEvaluationContextDto context,
         string? customMessage,
+        string? documentNumber,
         Func<string, string> encode)
     {
         var message = BuildMessage(context, customMessage);
         // Tokens are matched case-insensitively, and tokens absent from the template are left
         // alone. A null template yields an empty string. DocumentNumber is filled with the
-        // document id.
+        // document's number, "-" when it has none.
         return (template ?? string.Empty)
             .Replace("{{EventName}}", encode(BuildNotificationTitle(triggerType)), StringComparison.OrdinalIgnoreCase)
-            .Replace("{{DocumentNumber}}", encode(context.DocumentId?.ToString() ?? "-"), StringComparison.OrdinalIgnoreCase)
+            .Replace("{{DocumentNumber}}", encode(string.IsNullOrWhiteSpace(documentNumber) ? "-" : documentNumber), StringComparison.OrdinalIgnoreCase)
             .Replace("{{Subject}}", encode(context.Subject ?? "-"), StringComparison.OrdinalIgnoreCase)
             .Replace("{{Message}}", encode(message), StringComparison.OrdinalIgnoreCase)
             .Replace("{{DocumentLink}}", encode(context.DocumentId.HasValue ? $"/Document/View/{context.DocumentId}" : "#"), StringComparison.OrdinalIgnoreCase);
