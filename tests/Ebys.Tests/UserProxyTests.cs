@@ -98,6 +98,8 @@ public class UserProxyTests
 
         Assert.Null(await mediator.Send(query));
         Assert.Null(await mediator.Send(new GetUserProxyByIdQuery(proxyId)));
+        // The list still shows the deleted proxy, as inactive.
+        Assert.False(Assert.Single((await mediator.Send(new GetProxiesGivenPagedQuery(org.Ayse.UserId))).Items).IsActive);
     }
 
     [Fact]

@@ -8,7 +8,8 @@ namespace Ebys.Application.InterfaceAdapters.Commands
 {
     /// <summary>
     /// Handles <see cref="DeleteUserProxyCommand"/>: soft-deletes the proxy (IsDeleted set,
-    /// IsActive cleared), so the queries and the overlap rule no longer see it.
+    /// IsActive cleared). The list queries still list it, as inactive; the by-id and active-context
+    /// queries and the overlap rule no longer see it.
     /// </summary>
     public class DeleteUserProxyCommandHandler
         : IRequestHandler<DeleteUserProxyCommand, Unit>
