@@ -298,6 +298,13 @@ public sealed class ArchiveHierarchyService(
             if (target.FolderGroupId != folder.FolderGroupId)
                 throw new InvalidOperationException(
                     "Klasörler farklı klasör grupları arasında taşınamaz.");
+            if (!await authorization.CanAsync(
+                ArchiveResourceType.Folder,
+                target.Id,
+                userId,
+                ArchivePermission.Manage))
+                throw new UnauthorizedAccessException(
+                    "Hedef klasörü yönetme izniniz yok.");
             // Without this check, moving a folder under its own descendant would leave a cycle in
             // the parent chain that nothing could reach from the root. Moving a folder to the top
             // level passes a null parent and skips these checks.
