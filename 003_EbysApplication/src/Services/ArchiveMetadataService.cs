@@ -165,10 +165,12 @@ public sealed class ArchiveMetadataService : IArchiveMetadataService
                     string.Equals(x.Code, dto.Code.Trim(),
                         StringComparison.OrdinalIgnoreCase)))
             throw new InvalidOperationException("Aynı düzeyde bu klasör kodu zaten kullanılıyor.");
-        // This check only catches a wholly empty submission; per-field required rules are enforced
-        // by the engine below.
+        // This check only catches a wholly empty submission while a required field has no stored
+        // value; per-field required rules are enforced by the engine below.
+        var storedFieldIds = (await _uow.ArchiveFolderMetadataValues
+            .FindAsync(x => x.FolderId == folderId)).Select(x => x.FieldId).ToHashSet();
         if (dto.Values.Count == 0
-            && editor.Fields.Any(x => x.Definition.IsRequired))
+            && editor.Fields.Any(x => x.Definition.IsRequired && !storedFieldIds.Contains(x.Id)))
             throw new InvalidOperationException("Zorunlu üst veri alanlarını doldurunuz.");
         var values = new Dictionary<Guid, string>();
         // An empty value map leaves stored dynamic values untouched, so editing code, name and
@@ -357,6 +359,7 @@ public sealed class ArchiveMetadataService : IArchiveMetadataService
                 PayloadJson = JsonSerializer.Serialize(new { documentId }),
                 CreatedBy = actor
             });
+            _uow.ArchiveDocuments.Update(document);
             await _uow.SaveChangesAsync();
             await _audit.LogAsync(
                 "ArchiveMetadataChanged", "ArchiveDocument", documentId, "Success",
