@@ -224,6 +224,12 @@ public class AutomationExecutionService : IAutomationExecutionService
                     ExecutedAtUtc = DateTime.UtcNow,
                     CreatedBy = performedBy
                 });
+
+                // The route target does not depend on the loop user, so one route per action is enough.
+                if (action.ActionType == AutomationActionType.CreateIncomingRoute)
+                {
+                    break;
+                }
             }
             catch (Exception ex)
             {
