@@ -93,12 +93,13 @@ public class DynamicSchemaService : IDynamicSchemaService
         var entity = await _uow.DynamicSchemas.GetByIdAsync(id)
             ?? throw new InvalidOperationException("Dinamik şema bulunamadı.");
 
-        // Only DocumentMetadataValues is checked here, whereas DeleteFieldAsync also checks both
-        // archive value sets.
+        // DocumentMetadataValues and both archive value sets are checked, as in DeleteFieldAsync.
         var fields = await _uow.DynamicSchemaFields.FindAsync(x => x.SchemaId == id);
         var fieldIds = fields.Select(x => x.Id).ToHashSet();
-        // A schema with no fields skips the metadata query, since no value can reference it.
-        if (fieldIds.Count > 0 && (await _uow.DocumentMetadataValues.FindAsync(x => fieldIds.Contains(x.FieldId))).Any())
+        // A schema with no fields skips the metadata queries, since no value can reference it.
+        if (fieldIds.Count > 0 && ((await _uow.DocumentMetadataValues.FindAsync(x => fieldIds.Contains(x.FieldId))).Any()
+            || (await _uow.ArchiveFolderMetadataValues.FindAsync(x => fieldIds.Contains(x.FieldId))).Any()
+            || (await _uow.ArchiveDocumentMetadataValues.FindAsync(x => fieldIds.Contains(x.FieldId))).Any()))
             throw new InvalidOperationException("Bu şemaya ait metadata kayıtları bulunduğu için silinemez.");
 
         entity.UpdatedBy = deletedBy;
