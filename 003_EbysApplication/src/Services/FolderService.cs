@@ -69,8 +69,19 @@ public class FolderService : IFolderService
 
         entity.Name = dto.Name.Trim();
         entity.Description = string.IsNullOrWhiteSpace(dto.Description) ? null : dto.Description.Trim();
-        // The new parent is taken as given, with no check that it exists or lies outside this
-        // folder's own subtree.
+        // The new parent is taken as given, with no check that it exists; it must not be this
+        // folder or lie inside this folder's own subtree.
+        var ancestorId = dto.ParentFolderId;
+        var visited = new HashSet<Guid>();
+        while (ancestorId.HasValue && visited.Add(ancestorId.Value))
+        {
+            if (ancestorId.Value == entity.Id)
+                throw new InvalidOperationException("Klasör kendi altına taşınamaz.");
+
+            var ancestor = await _uow.DocumentFolders.GetByIdAsync(ancestorId.Value);
+            ancestorId = ancestor?.ParentFolderId;
+        }
+
         entity.ParentFolderId = dto.ParentFolderId;
         entity.UpdatedBy = updatedBy;
 
