@@ -192,6 +192,10 @@ public class OutgoingDeliveryService : IOutgoingDeliveryService
         // With an id the existing record is edited, otherwise a new one is built; only the new one
         // is added below, since the loaded one is already tracked by the unit of work.
         var entity = dto.Id.HasValue ? await _uow.OutgoingDeliveries.GetByIdAsync(dto.Id.Value) ?? throw new InvalidOperationException("Giden evrak kaydı bulunamadı.") : new OutgoingDelivery { DocumentId = dto.DocumentId, PreparedByUserId = preparedByUserId, CreatedBy = preparedBy };
+        if (entity.DocumentId != dto.DocumentId)
+        {
+            throw new InvalidOperationException("Giden evrak kaydı bulunamadı.");
+        }
         // Deliveries already handed to the KEP signature flow or sent are frozen; Prepared, Failed
         // and new records may be overwritten.
         if (entity.Status is OutgoingDeliveryStatus.PendingSignature or OutgoingDeliveryStatus.Sent)
