@@ -205,7 +205,7 @@ public class RoleService : IRoleService
 
         // Duplicate ids collapse here, so asking twice for the same permission adds one row. The
         // set also decides which existing rows are kept and which are deleted.
-        var requestedIds = permissionIds.Distinct().ToHashSet();
+        var requestedIds = (permissionIds ?? new List<Guid>()).Distinct().ToHashSet();
         var existing = (await _uow.RolePermissions.FindAsync(x => x.RoleId == roleId)).ToList();
 
         // Only rows missing from the request are deleted and only new ids are added. Rows the role
