@@ -176,16 +176,27 @@ public class TaskService : ITaskService
                 // CreateAsync saves and sends email before the series fields below are set, so the
                 // copy exists briefly without its OccurrenceKey until the save at the end of this
                 // iteration.
-                var createdTask = await CreateAsync(dto, task.CreatedByUserId, createdBy);
-                var child = await _uow.WorkTasks.GetByIdAsync(createdTask.Id);
-                if (child is not null)
+                WorkTaskDto? createdTask = null;
+                try
                 {
-                    child.RecurrenceSeriesId = seriesId;
-                    child.OccurrenceKey = occurrenceKey;
-                    child.UpdatedBy = createdBy;
-                    _uow.WorkTasks.Update(child);
+                    createdTask = await CreateAsync(dto, task.CreatedByUserId, createdBy);
                 }
-                created++;
+                catch (InvalidOperationException)
+                {
+                    // No target resolves to anyone now; this slot gets no copy, but the schedule still advances.
+                }
+                if (createdTask is not null)
+                {
+                    var child = await _uow.WorkTasks.GetByIdAsync(createdTask.Id);
+                    if (child is not null)
+                    {
+                        child.RecurrenceSeriesId = seriesId;
+                        child.OccurrenceKey = occurrenceKey;
+                        child.UpdatedBy = createdBy;
+                        _uow.WorkTasks.Update(child);
+                    }
+                    created++;
+                }
             }
             task.LastGeneratedUtc = utcNow;
             // The next slot is counted from the slot just handled, not from utcNow. A late run
