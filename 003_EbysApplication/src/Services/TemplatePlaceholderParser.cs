@@ -50,11 +50,16 @@ public sealed class TemplatePlaceholderParser : ITemplatePlaceholderParser
         bool preserveUnknown = false)
     {
         var result = text ?? string.Empty;
+        var editStart = int.MaxValue;
 
         // Tokens are replaced from the highest index down, so each edit only shifts text after it
         // and the earlier tokens' Index values stay valid.
         foreach (var token in Parse(result, dialects).OrderByDescending(x => x.Index))
         {
+            // A token that overlaps a span already replaced is skipped.
+            if (token.Index + token.Length > editStart)
+                continue;
+
             if (!values.TryGetValue(token.Key, out var replacement))
             {
                 // If several keys differ only by case, the first one in enumeration order wins.
@@ -71,6 +76,7 @@ public sealed class TemplatePlaceholderParser : ITemplatePlaceholderParser
             result = result
                 .Remove(token.Index, token.Length)
                 .Insert(token.Index, string.Equals(replacement, null, StringComparison.Ordinal) ? string.Empty : replacement);
+            editStart = token.Index;
         }
 
         return result;
