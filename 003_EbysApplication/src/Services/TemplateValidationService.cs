@@ -155,7 +155,7 @@ public sealed class TemplateValidationService : ITemplateValidationService
             ValidateKnownField(block.FieldKey, knownKeys, block.Id, issues);
             // The collection key is checked only for repeating tables. A repeating table's columns
             // are still checked through the loop below.
-            if (block.Type.Equals("repeatingTable", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(block.Type, "repeatingTable", StringComparison.OrdinalIgnoreCase))
                 ValidateKnownField(block.CollectionFieldKey, knownKeys, block.Id, issues);
             ValidateSegments(block.Segments, knownKeys, block.Id, issues);
             ValidateStyle(block.Style, block.Id, issues);
@@ -168,7 +168,7 @@ public sealed class TemplateValidationService : ITemplateValidationService
                 ValidateKnownField(item.DateFieldKey, knownKeys, block.Id, issues);
             }
 
-            if (block.Type.Equals("layoutTable", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(block.Type, "layoutTable", StringComparison.OrdinalIgnoreCase))
                 ValidateLayoutTable(block, knownKeys, issues);
             // A JSON null condition counts as no condition. Any other value must be an object.
             if (block.Condition is { ValueKind: not JsonValueKind.Null })
