@@ -217,8 +217,13 @@ public class WorkflowDefinitionService : IWorkflowDefinitionService
 
         var targetName = dto.Name.Trim();
         var existing = await GetAccessibleAsync(userId);
-        if (existing.Any(x => string.Equals(x.Name, targetName, StringComparison.OrdinalIgnoreCase)))
-            targetName = $"{targetName} (İçe Aktarıldı)";
+        var baseName = targetName;
+        var importNo = 1;
+        while (existing.Any(x => string.Equals(x.Name, targetName, StringComparison.OrdinalIgnoreCase)))
+        {
+            targetName = importNo == 1 ? $"{baseName} (İçe Aktarıldı)" : $"{baseName} (İçe Aktarıldı {importNo})";
+            importNo++;
+        }
 
         var createDto = new CreateWorkflowDefinitionDto(targetName, steps)
         {
