@@ -119,9 +119,14 @@ namespace Ebys.Application.Services
             else
             {
                 // Bir sonraki imzacıyı bul
+                var sameOrderPending = allSignatories.Any(s => s.Id != signatory.Id && s.Order == signatory.Order && s.Status == SignatoryStatus.Pending);
                 var nextSignatory = allSignatories.FirstOrDefault(s => s.Order > signatory.Order);
 
-                if (nextSignatory != null)
+                if (sameOrderPending)
+                {
+                    await _uow.SaveChangesAsync();
+                }
+                else if (nextSignatory != null)
                 {
                     if (_userPositionWorkflowLinkService != null)
                         await _userPositionWorkflowLinkService.HandleDocumentProgressAsync(
@@ -130,11 +135,12 @@ namespace Ebys.Application.Services
                             performedBy: performedBy,
                             cancellationToken: default);
 
-                    // Only the next signer is notified; later signers hear nothing until their own
-                    // turn comes.
-                    await CreateNotificationAsync(nextSignatory.UserId, "Belge İmza Bekliyor",
-                        $"{doc.DocumentNumber} numaralı \"{doc.Subject}\" konulu belge imzanızı bekliyor.",
-                        $"/Workflow/Review/{nextSignatory.Id}", performedBy);
+                    // Only the signers at the next order are notified; later signers hear nothing
+                    // until their own turn comes.
+                    foreach (var next in allSignatories.Where(s => s.Order == nextSignatory.Order))
+                        await CreateNotificationAsync(next.UserId, "Belge İmza Bekliyor",
+                            $"{doc.DocumentNumber} numaralı \"{doc.Subject}\" konulu belge imzanızı bekliyor.",
+                            $"/Workflow/Review/{next.Id}", performedBy);
                     await _uow.SaveChangesAsync();
                 }
                 else
