@@ -436,10 +436,11 @@ namespace Ebys.Application.Services
 
             var existingTargetSignatory = allSignatories.FirstOrDefault(s =>
                 s.Id != signatory.Id &&
+                s.Status == SignatoryStatus.Pending &&
                 s.UserId == targetUserId);
 
-            // If the target user already holds a later step, this step is deleted rather than
-            // reassigned, so the same user never appears twice in the chain. The log entry is
+            // If the target user already holds another pending step, this step is deleted rather
+            // than reassigned, so the same user never holds two pending steps. The log entry is
             // written first so it can still reference the removed signatory's Id.
             if (existingTargetSignatory != null)
             {
