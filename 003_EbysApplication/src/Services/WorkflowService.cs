@@ -107,13 +107,14 @@ namespace Ebys.Application.Services
             }
 
             // Notifications, e-mail and automation come after the commit. A failure here leaves
-            // the document in PendingApproval.
-            await CreateNotificationAsync(
-                first.UserId,
-                "Belge İmza Bekliyor",
-                $"{doc.DocumentNumber} numaralı \"{doc.Subject}\" konulu belge imzanızı bekliyor.",
-                $"/Workflow/Review/{first.Id}",
-                performedBy);
+            // the document in PendingApproval. Every signer at the first order is notified.
+            foreach (var sig in signatories.Where(s => s.Order == first.Order))
+                await CreateNotificationAsync(
+                    sig.UserId,
+                    "Belge İmza Bekliyor",
+                    $"{doc.DocumentNumber} numaralı \"{doc.Subject}\" konulu belge imzanızı bekliyor.",
+                    $"/Workflow/Review/{sig.Id}",
+                    performedBy);
 
             await _uow.SaveChangesAsync();
 
