@@ -72,6 +72,48 @@ public class ArchiveFlowTests
     }
 
     [Fact]
+    public async Task A_folder_is_moved_only_under_a_folder_the_user_may_manage()
+    {
+        using var host = new TestHost();
+        var (userId, departmentId) = await PermissionAndAuditTests.SeedArchiveManagerAsync(host);
+        var other = await TestData.AddPersonAsync(host, "Mehmet", "Demir", departmentId);
+        ArchiveFolderDto target;
+        Guid folderId;
+        using (var scope = host.Scope(userId))
+        {
+            (_, var groupId, folderId) = await CreateFolderAsync(scope, userId, departmentId);
+            target = await scope.Get<IArchiveHierarchyService>().CreateFolderAsync(new CreateArchiveFolderDto(groupId, null, "2025", "2025 Yazışmaları"), userId, Actor);
+            await scope.Get<IArchiveAuthorizationService>().SetGrantAsync(
+                new ArchiveGrantDto(ArchiveResourceType.Folder, folderId, ArchivePrincipalType.User, other.UserId, ArchivePermission.View | ArchivePermission.Move, false), userId, Actor);
+        }
+
+        using var act = host.Scope(other.UserId);
+        var folder = await act.Get<IUnitOfWork>().ArchiveFolders.GetByIdAsync(folderId);
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => act.Get<IArchiveHierarchyService>().MoveFolderAsync(
+            folderId, new MoveArchiveFolderDto(target.Id, ArchiveEtags.ToETag(folder!.RowVersion)), other.UserId, "Mehmet Demir"));
+        Assert.Null((await act.Get<IUnitOfWork>().ArchiveFolders.GetByIdAsync(folderId))!.ParentFolderId);
+    }
+
+    [Fact]
+    public async Task Document_metadata_saved_again_on_the_same_etag_is_refused()
+    {
+        using var host = new TestHost();
+        var (userId, departmentId) = await PermissionAndAuditTests.SeedArchiveManagerAsync(host);
+        using var scope = host.Scope(userId);
+        var (typeId, _, folderId) = await CreateFolderAsync(scope, userId, departmentId);
+        var definitions = scope.Get<IArchiveDefinitionService>();
+        await definitions.CreateFieldAsync(new CreateArchiveDefinitionFieldDto("dosya_no", "Dosya No", DynamicFieldDataType.Text, null, null, null, false, 1), userId, Actor);
+        var field = Assert.Single((await definitions.GetAsync()).Fields);
+        await definitions.SetDocumentTypeFieldsAsync(typeId, [field.Id], userId, Actor);
+        var document = await UploadAsync(scope, userId, folderId, typeId, "Bütçe teklifi");
+        var metadata = scope.Get<IArchiveMetadataService>();
+
+        await metadata.SaveDocumentMetadataAsync(document.Id, new SaveArchiveMetadataDto(new Dictionary<Guid, string> { [field.Id] = "12" }, document.ETag), userId, Actor);
+        await Assert.ThrowsAsync<InvalidOperationException>(() => metadata.SaveDocumentMetadataAsync(document.Id, new SaveArchiveMetadataDto(new Dictionary<Guid, string> { [field.Id] = "13" }, document.ETag), userId, Actor));
+        Assert.Equal("12", Assert.Single(await metadata.ResolveDocumentMetadataAsync(document.Id, userId)).ValueJson.Trim('"'));
+    }
+
+    [Fact]
     public async Task A_destruction_request_is_decided_by_a_second_person_and_removes_the_file()
     {
         using var host = new TestHost();

@@ -48,6 +48,9 @@ public class ArchiveMetadataAndSearchTests
         var editor = await metadata.GetFolderEditorAsync(folder.Id, userId);
         Assert.Equal("12", editor.Fields.Single(x => x.Id == number.Id).Value);
         Assert.Equal("Kapalı", editor.Fields.Single(x => x.Id == state.Id).Value);
+        // With the required value stored, a rename alone needs no values.
+        var renamed = await metadata.SaveFolderAsync(folder.Id, new SaveArchiveFolderDto("K1", "Klasör Bir", null, editor.Folder.ETag, new Dictionary<Guid, string?>()), userId, "Ayşe Yılmaz");
+        Assert.Equal("Klasör Bir", renamed.Name);
     }
 
     [Fact]

@@ -97,6 +97,24 @@ public class CollaborationTests
     }
 
     [Fact]
+    public async Task A_recurring_task_whose_department_has_emptied_gets_no_copy_and_its_schedule_moves_on()
+    {
+        using var host = new TestHost();
+        var team = await SeedAsync(host);
+        using var scope = host.Scope(team.Ayse.UserId);
+        var tasks = scope.Get<ITaskService>();
+        var weekly = await tasks.CreateAsync(new CreateWorkTaskDto("Haftalık kasa sayımı", "", DateTime.UtcNow.AddDays(1)) { RecurrenceType = "Weekly", DepartmentIds = [team.Cem.DepartmentId] }, team.Ayse.UserId, "Ayşe Yılmaz");
+        var uow = scope.Get<IUnitOfWork>();
+        var cem = (await uow.Users.GetByIdAsync(team.Cem.UserId))!;
+        cem.DepartmentId = team.Ayse.DepartmentId;
+        uow.Users.Update(cem);
+        await uow.SaveChangesAsync();
+
+        Assert.Equal(0, await tasks.GenerateRecurringAsync(DateTime.UtcNow.AddDays(8), "zamanlayıcı"));
+        Assert.True((await uow.WorkTasks.GetByIdAsync(weekly.Id))!.NextOccurrenceUtc > DateTime.UtcNow.AddDays(8));
+    }
+
+    [Fact]
     public async Task A_file_sent_with_a_message_is_downloaded_by_the_recipient_and_refused_to_others()
     {
         using var host = new TestHost();

@@ -50,6 +50,7 @@ public class DocumentPresetTests : IDisposable
 
         Assert.NotEqual(original.Id, copy.Id);
         Assert.Equal("Harcama onayı (İçe Aktarıldı)", copy.Name);
+        Assert.Equal("Harcama onayı (İçe Aktarıldı 2)", (await exchange.ImportJsonAsync(json, owner.UserId, "ayse")).Name);
         Assert.Equal(DocumentType.Approval, copy.TargetDocumentType);
         Assert.Equal(original.Steps.Select(x => (x.UserId, x.SignatoryType)), copy.Steps.Select(x => (x.UserId, x.SignatoryType)));
         await Assert.ThrowsAsync<InvalidOperationException>(() => exchange.ImportJsonAsync("{ bozuk", owner.UserId, "ayse"));

@@ -85,6 +85,7 @@ public class DocumentToolsTests : IDisposable
 
         var saved = Assert.Single(await searches.GetByUserAsync(owner.UserId));
         Assert.Equal(("İzinler", "Latest"), (saved.FolderName, saved.VersionScope));
+        await Assert.ThrowsAsync<InvalidOperationException>(() => folders.UpdateAsync(new UpdateDocumentFolderDto(root.Id, "Personel", null, child.Id), "ayse"));
         var tree = Assert.Single(await folders.GetTreeAsync());
         Assert.Equal(1, Assert.Single(tree.Children).DocumentCount);
         await Assert.ThrowsAsync<InvalidOperationException>(() => folders.DeleteAsync(child.Id, "ayse"));

@@ -116,6 +116,54 @@ public class DocumentWorkflowTests : IDisposable
         Assert.Contains(DocumentArtifactKind.Submitted, (await ArtifactsAsync(incoming.Id)).Select(x => x.ArtifactKind));
     }
 
+    [Fact]
+    public async Task Signers_sharing_an_order_are_all_asked_and_the_document_waits_for_each()
+    {
+        var (owner, first, second) = await PeopleAsync();
+        var third = await TestData.AddPersonAsync(_host, "Deniz", "Ak", owner.DepartmentId);
+        DocumentDto draft;
+        using (var scope = _host.Scope(owner.UserId))
+        {
+            draft = await scope.Get<IDocumentService>().SaveDraftAsync(Dto(DocumentType.Internal, new(first.UserId, SignatoryType.Paraphing, 1),
+                new(second.UserId, SignatoryType.Signature, 2), new(third.UserId, SignatoryType.Signature, 2)), owner.UserId, "ayse");
+            await scope.Get<IWorkflowService>().SendForApprovalAsync(draft.Id, "ayse");
+        }
+        var steps = await SignatoriesAsync(draft.Id);
+        async Task<DocumentDto> ApproveAsync(TestData.Person person)
+        {
+            using var scope = _host.Scope(person.UserId);
+            return await scope.Get<IWorkflowService>().ProcessActionAsync(new WorkflowActionDto(steps.Single(x => x.UserId == person.UserId).Id, true, null, null), person.UserId, "test");
+        }
+
+        await ApproveAsync(first);
+        using (var scope = _host.Scope())
+            Assert.Equal(2, (await scope.Get<IUnitOfWork>().Notifications.FindAsync(x => x.Title == "Belge İmza Bekliyor" && (x.UserId == second.UserId || x.UserId == third.UserId))).Count());
+        Assert.Equal(DocumentStatus.PendingApproval, (await ApproveAsync(second)).Status);
+        Assert.Equal(DocumentStatus.Approved, (await ApproveAsync(third)).Status);
+    }
+
+    [Fact]
+    public async Task A_step_forwarded_to_an_earlier_approver_is_theirs_to_approve()
+    {
+        var (owner, first, second) = await PeopleAsync();
+        DocumentDto draft;
+        using (var scope = _host.Scope(owner.UserId))
+        {
+            draft = await scope.Get<IDocumentService>().SaveDraftAsync(Dto(DocumentType.Internal, new(first.UserId, SignatoryType.Paraphing, 1), new(second.UserId, SignatoryType.Signature, 2)), owner.UserId, "ayse");
+            await scope.Get<IWorkflowService>().SendForApprovalAsync(draft.Id, "ayse");
+        }
+        var steps = await SignatoriesAsync(draft.Id);
+        using (var scope = _host.Scope(first.UserId))
+            await scope.Get<IWorkflowService>().ProcessActionAsync(new WorkflowActionDto(steps.Single(x => x.Order == 1).Id, true, null, null), first.UserId, "burak");
+        var secondStep = steps.Single(x => x.Order == 2).Id;
+        using (var scope = _host.Scope(second.UserId))
+            await scope.Get<IWorkflowService>().ForwardAsync(secondStep, first.UserId, "Sizin imzanız gerekli", second.UserId, "cem");
+
+        using var act = _host.Scope(first.UserId);
+        var approved = await act.Get<IWorkflowService>().ProcessActionAsync(new WorkflowActionDto(secondStep, true, null, null), first.UserId, "burak");
+        Assert.Equal(DocumentStatus.Approved, approved.Status);
+    }
+
     private async Task<(TestData.Person, TestData.Person, TestData.Person)> PeopleAsync()
     {
         var a = await TestData.AddPersonAsync(_host, "Ayşe", "Yılmaz");

@@ -43,6 +43,8 @@ public class OrganizationTests
         await scope.Get<IUserService>().CreateAsync(new CreateUserDto("Ayşe", "Yılmaz", "ayse@kurum.gov.tr", "Ebys.12345", null, null, [role.Id], null, null, null), "admin");
         Assert.Equal(1, (await roles.GetByIdAsync(role.Id)).UserCount);
         Assert.Equal(1, Assert.Single(await roles.GetAllAsync()).UserCount);
+        // No permission list at all means no permissions.
+        Assert.Equal(0, (await roles.CreateAsync(new CreateRoleDto("Misafir", null, null!), "admin")).PermissionCount);
     }
 
     [Fact]
