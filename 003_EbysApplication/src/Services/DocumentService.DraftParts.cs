@@ -34,7 +34,7 @@ public partial class DocumentService : IDocumentService
         document.IncomingDeliveryChannelOther = null;
     }
 
-    // Repeat of SaveSignatoriesAsync in DocumentService.7.cs, which also records the position snapshots; kept out of the build.
+    // Repeat of SaveSignatoriesAsync in DocumentService.RouteTargetsAndSignatories.cs, which also records the position snapshots; kept out of the build.
 #if EBYS_REPEATED_MEMBER
     private async Task SaveSignatoriesAsync(Guid documentId, IEnumerable<CreateDocumentSignatoryDto>? items, string by)
     {
@@ -360,11 +360,11 @@ public partial class DocumentService : IDocumentService
         return string.IsNullOrWhiteSpace(normalized) ? "000.00" : normalized;
     }
 
-    // The detail mapping that fits DocumentDto is MapToDetailDtoAsync in DocumentService.6.cs; its callers use this name.
+    // The detail mapping that fits DocumentDto is MapToDetailDtoAsync in DocumentService.DetailMapping.cs; its callers use this name.
     private Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
         => MapToDetailDtoAsync(doc, searchIndex);
 
-    // Repeat of MapToDetailDtoAsync in DocumentService.6.cs; it fills a document model that DocumentDto does not hold, so it is kept out of the build.
+    // Repeat of MapToDetailDtoAsync in DocumentService.DetailMapping.cs; it fills a document model that DocumentDto does not hold, so it is kept out of the build.
 #if EBYS_REPEATED_MEMBER
     private async Task<DocumentDto> MapToDto(Document doc, DocumentSearchIndex? searchIndex = null)
     {

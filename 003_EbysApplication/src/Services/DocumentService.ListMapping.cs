@@ -13,7 +13,7 @@ namespace Ebys.Application.Services;
 
 public partial class DocumentService : IDocumentService
 {
-    // Repeat of GenerateUniqueVerificationCodeAsync in DocumentService.3.cs, which bounds its tries; kept out of the build.
+    // Repeat of GenerateUniqueVerificationCodeAsync in DocumentService.DraftParts.cs, which bounds its tries; kept out of the build.
 #if EBYS_REPEATED_MEMBER
     private async Task<string> GenerateUniqueVerificationCodeAsync()
     {
