@@ -3,7 +3,7 @@ namespace Ebys.Application.Authorization;
 /// <summary>
 /// Modüllere göre sınıflandırılmış, sabit izin adları kümesi.
 ///
-/// Sınıflandırma (tespit 4.3.5.4):
+/// Sınıflandırma:
 /// - Menü/sayfa erişimi : "{Module}.View" (ör. Document.View)
 /// - Eylem              : "{Module}.{Action}" (ör. Document.Create)
 /// - Modül içi istisna  : Workflow, Kep, Documents.Restore/UnlockAny/RestoreVersion

@@ -2,7 +2,7 @@ namespace Ebys.Application.DTOs;
 
 /// <summary>
 /// Sertifika bilgileri DTO'su
-/// Wave 5: E-imza motorunda sertifika bilgilerini taþýr
+/// E-imza motorunda sertifika bilgilerini taşır
 /// </summary>
 public record CertificateInfoDto(
     string Subject,

@@ -5,7 +5,7 @@ namespace Ebys.Application.DTOs;
 /// <summary>
 /// Belgenin bir revizyonunun frozen snapshot'ı. Response document'a bağlıysa hangi revizyonda
 /// hazırlandığı ve hangi bayttı kilitli biçimde saklanır — document sonra ilerlese bile
-/// (RISK-001: frozen revision) builder'a giden içerik değişmez.
+/// builder'a giden içerik değişmez.
 /// </summary>
 public record DocumentArtifactDto(
     Guid Id,

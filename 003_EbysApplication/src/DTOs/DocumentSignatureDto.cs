@@ -38,7 +38,7 @@ public record DocumentSignatureDto(
     /// </summary>
     public MobileSignatureOperator? MobileOperator { get; init; }
 
-    // SIGNE-05: "Token İmzası" / "Mobil İmza (Operator)" gösterimi
+    // "Token İmzası" / "Mobil İmza (Operator)" gösterimi
     public string SignatureMethodDisplay => SignatureMethod == ElectronicSignatureMethod.Mobile
         ? MobileOperator switch
         {

@@ -1,8 +1,8 @@
 namespace Ebys.Application.DTOs;
 
 /// <summary>
-/// Ýmzalanmýþ belge DTO'su
-/// Wave 5: E-imza motorundan dönen imzalanmýþ belge bilgileri
+/// İmzalanmış belge DTO'su
+/// E-imza motorundan dönen imzalanmış belge bilgileri
 /// </summary>
 public record SignedDocumentDto(
     byte[] SignedDocumentBytes,

@@ -1,7 +1,7 @@
 using MediatR;
 using Ebys.Application.DTOs;
 using Ebys.Domain.Entities;
-using ProjectRepositoryEntity = Ebys.Domain.Entities.UserProxy;
+using UserProxyRepositoryEntity = Ebys.Domain.Entities.UserProxy;
 using Ebys.Application.InterfaceAdapters.Repositories;
 using Ebys.Application.InterfaceAdapters.Requests;
 
@@ -12,16 +12,14 @@ namespace Ebys.Application.InterfaceAdapters.Queries
     /// paging.
     /// </summary>
     public class GetUserProxiesSortedQueryHandler(
-    IGenericRepository<ProjectRepositoryEntity> generic
+    IGenericRepository<UserProxyRepositoryEntity> repository
 ) : IRequestHandler<GetUserProxiesSortedQuery, List<UserProxyListDto>>
     {
         public async Task<List<UserProxyListDto>> Handle(GetUserProxiesSortedQuery request, CancellationToken cancellationToken)
         {
             // Proxies where the user is either the delegator or the delegatee
-            System.Linq.Expressions.Expression<Func<ProjectRepositoryEntity, bool>>? predicate = x => x.DelegatorUserId == request.UserId || x.DelegateeUserId == request.UserId;
-
-            var proxies = await generic.GetListByPropertySortedAsync(
-                predicate: predicate,
+            var proxies = await repository.GetListByPropertySortedAsync(
+                predicate: x => x.DelegatorUserId == request.UserId || x.DelegateeUserId == request.UserId,
                 includeProperties: "DelegatorUser,DelegateeUser,DelegateeUser.Title,ApprovalDocument",
                 sortField: request.SortField,
                 sortOrder: request.SortOrder,

@@ -18,11 +18,8 @@ namespace Ebys.Application.Validations.Requests.UserProxy
 
             RuleFor(x => x.Id)
                 .NotEmpty().WithMessage("Proxy ID is required for update.")
-                .MustAsync(async (id, ct) =>
-                {
-                    var exists = await context.Set<Ebys.Domain.Entities.UserProxy>().AnyAsync(p => p.Id == id, ct);
-                    return exists;
-                }).WithMessage("The specified proxy record does not exist.");
+                .MustAsync((id, ct) => context.Set<Ebys.Domain.Entities.UserProxy>().AnyAsync(p => p.Id == id, ct))
+                .WithMessage("The specified proxy record does not exist.");
         }
     }
 }

@@ -18,11 +18,11 @@ namespace Ebys.Application.Validations.Requests.UserProxy
                 {
                     if (command is CreateUserProxyCommand create)
                     {
-                        return await ValidateAsync(context, create.DelegatorUserId, create.DelegateeUserId, create.StartDate, create.EndDate, null, ct);
+                        return await HasNoOverlappingApprovedProxyAsync(context, create.DelegatorUserId, create.DelegateeUserId, create.StartDate, create.EndDate, null, ct);
                     }
                     else if (command is UpdateUserProxyCommand update)
                     {
-                        return await ValidateAsync(context, update.DelegatorUserId, update.DelegateeUserId, update.StartDate, update.EndDate, update.Id, ct);
+                        return await HasNoOverlappingApprovedProxyAsync(context, update.DelegatorUserId, update.DelegateeUserId, update.StartDate, update.EndDate, update.Id, ct);
                     }
                     // Reached only for types the When clause already excludes.
                     return true;
@@ -36,7 +36,7 @@ namespace Ebys.Application.Validations.Requests.UserProxy
         /// either direction, overlaps the given range. Bounds are inclusive: a stored range ending
         /// on 10 March conflicts with a new one starting on 10 March.
         /// </summary>
-        private async Task<bool> ValidateAsync(DbContext context, Guid delegatorUserId, Guid delegateeUserId, DateTime startDate, DateTime endDate, Guid? ignoreProxyId, CancellationToken ct)
+        private async Task<bool> HasNoOverlappingApprovedProxyAsync(DbContext context, Guid delegatorUserId, Guid delegateeUserId, DateTime startDate, DateTime endDate, Guid? ignoreProxyId, CancellationToken ct)
         {
             var query = context.Set<Ebys.Domain.Entities.UserProxy>()
                 .AsNoTracking()
@@ -55,8 +55,7 @@ namespace Ebys.Application.Validations.Requests.UserProxy
                 query = query.Where(p => p.Id != ignoreProxyId.Value);
             }
 
-            var exists = await query.AnyAsync(ct);
-            return !exists;
+            return !await query.AnyAsync(ct);
         }
     }
 }
