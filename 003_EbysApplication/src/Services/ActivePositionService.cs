@@ -97,13 +97,10 @@ public sealed class ActivePositionService : IActivePositionService
     {
         cancellationToken.ThrowIfCancellationRequested();
         var position = await _uow.UserPositions.GetByIdAsync(userPositionId) ?? throw new InvalidOperationException("Aktif pozisyon bulunamadı.");
-        Domain.Enums.PositionResourceAccessMode sdpMode = position.SdpAccessMode;
         var sdp = (await _uow.UserPositionSdpCodes.FindAsync(x => x.UserPositionId == userPositionId)).Select(x => x.SdpCodeId).ToHashSet();
-        Domain.Enums.PositionResourceAccessMode headerMode = position.LetterheadAccessMode;
-        var headers = (await _uow.UserPositionLetterheads.FindAsync(x => x.UserPositionId == userPositionId)).Select(x => x.LetterheadId).ToHashSet();
-        Domain.Enums.PositionResourceAccessMode archiveMode = position.ArchiveAccessMode;
+        var letterheadIds = (await _uow.UserPositionLetterheads.FindAsync(x => x.UserPositionId == userPositionId)).Select(x => x.LetterheadId).ToHashSet();
         var archives = (await _uow.UserPositionArchiveLocations.FindAsync(x => x.UserPositionId == userPositionId)).Select(x => x.ArchiveLocationId).ToHashSet();
-        return new PositionResourceGrantDto(sdpMode, sdp, headerMode, headers, archiveMode, archives);
+        return new PositionResourceGrantDto(position.SdpAccessMode, sdp, position.LetterheadAccessMode, letterheadIds, position.ArchiveAccessMode, archives);
     }
 
     private async Task<IReadOnlyList<PositionSwitchOptionDto>> MapOptionsAsync(IEnumerable<Domain.Entities.UserPosition> assignments, bool isProxy, Guid? proxyId)

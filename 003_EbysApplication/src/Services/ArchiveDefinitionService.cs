@@ -282,27 +282,27 @@ public sealed class ArchiveDefinitionService : IArchiveDefinitionService
     /// that are not also selected are ignored. Example: current {A,B}, selected {B,C}, required {C}
     /// gives A deleted, B updated to optional, C added as required.
     /// </summary>
-    private static async Task ReplaceBindingsAsync<T>(IEnumerable<T> currentItems, IReadOnlyCollection<Guid> selectedIds, Func<T, Guid> id,
+    private static async Task ReplaceBindingsAsync<T>(IEnumerable<T> currentItems, IReadOnlyCollection<Guid> selectedIds, Func<T, Guid> getTargetId,
         Func<Guid, T> create, IRepository<T> repository, string actor, IReadOnlyCollection<Guid>? requiredIds, Action<T, bool> setRequired) where T : BaseEntity
     {
         var selected = selectedIds.Distinct().ToHashSet();
         var current = currentItems.ToList();
-        foreach (var binding in current.Where(x => !selected.Contains(id(x))))
+        foreach (var binding in current.Where(x => !selected.Contains(getTargetId(x))))
         {
             // UpdatedBy is set before delete so the deleting actor is recorded if the repository
             // soft-deletes.
             binding.UpdatedBy = actor;
             repository.Delete(binding);
         }
-        foreach (var binding in current.Where(x => selected.Contains(id(x))))
+        foreach (var binding in current.Where(x => selected.Contains(getTargetId(x))))
             if (requiredIds is not null)
             {
-                setRequired(binding, requiredIds.Contains(id(binding)));
+                setRequired(binding, requiredIds.Contains(getTargetId(binding)));
                 binding.UpdatedBy = actor;
                 repository.Update(binding);
             }
         // Only ids with no current binding are created, which keeps one binding per pair.
-        foreach (var newId in selected.Except(current.Select(id)))
+        foreach (var newId in selected.Except(current.Select(getTargetId)))
         {
             var binding = create(newId);
             setRequired(binding, requiredIds?.Contains(newId) == true);

@@ -190,10 +190,10 @@ public sealed class ArchiveMetadataService : IArchiveMetadataService
             foreach (var field in editor.Fields)
             {
                 dto.Values.TryGetValue(field.Id, out var raw);
-                var normalized = _engine.Validate(field.Definition, raw);
-                if (!normalized.IsValid)
-                    throw new InvalidOperationException(string.Join(" ", normalized.Errors));
-                values[field.Id] = normalized.NormalizedValueJson;
+                var validation = _engine.Validate(field.Definition, raw);
+                if (!validation.IsValid)
+                    throw new InvalidOperationException(string.Join(" ", validation.Errors));
+                values[field.Id] = validation.NormalizedValueJson;
             }
         }
         await _uow.BeginTransactionAsync();

@@ -32,7 +32,6 @@ public class AutomationExecutionService : IAutomationExecutionService
     public async Task<AutomationDraftDefaultsDto> EvaluateDraftDefaultsAsync(AutomationEvaluationContextDto context, Guid currentUserId)
     {
         var rules = await GetMatchingRulesAsync(AutomationTriggerType.DocumentDraftCreated, context, currentUserId);
-        var result = new AutomationDraftDefaultsDto();
 
         var signatories = new List<ApprovalFlowPresetItemDto>();
         var distributions = new List<PresetDistributionItemDto>();
@@ -175,8 +174,8 @@ public class AutomationExecutionService : IAutomationExecutionService
             var executionKey = BuildExecutionKey(rule.Id, action.Id, triggerType, context.DocumentId, targetUser?.Id);
             // Any log row with this key stops the run, whether IsSuccess was true or false. Once a
             // failed attempt has been saved, later triggers skip that target too.
-            var alreadyExecuted = await _uow.AutomationExecutionLogs.FirstOrDefaultAsync(x => x.ExecutionKey == executionKey);
-            if (alreadyExecuted != null)
+            var existingLog = await _uow.AutomationExecutionLogs.FirstOrDefaultAsync(x => x.ExecutionKey == executionKey);
+            if (existingLog != null)
             {
                 continue;
             }
@@ -313,13 +312,13 @@ public class AutomationExecutionService : IAutomationExecutionService
 
         // Only top-level routes (ParentRouteId null) to the same user and department count as
         // duplicates. Forwarded child routes do not block a new one.
-        var existingRoute = await _uow.DocumentRoutes.FindAsync(x =>
+        var existingRoutes = await _uow.DocumentRoutes.FindAsync(x =>
             x.DocumentId == documentId.Value &&
             x.TargetUserId == targetUserId &&
             x.TargetDepartmentId == targetDepartmentId &&
             x.ParentRouteId == null);
 
-        if (existingRoute.Any())
+        if (existingRoutes.Any())
         {
             return;
         }
@@ -534,14 +533,14 @@ public class AutomationExecutionService : IAutomationExecutionService
 
         // The display text is "Code - Name". It stays null when the id is set but the record is
         // gone.
-        var sdpDisplay = preset.SdpCodeId.HasValue
+        var sdpCode = preset.SdpCodeId.HasValue
             ? await _uow.SdpCodes.GetByIdAsync(preset.SdpCodeId.Value)
             : null;
 
         return new DocumentComposePresetDto(preset.Id, preset.Name, preset.Subject)
         {
             SdpCodeId = preset.SdpCodeId,
-            SdpCodeDisplay = sdpDisplay == null ? null : $"{sdpDisplay.Code} - {sdpDisplay.Name}",
+            SdpCodeDisplay = sdpCode == null ? null : $"{sdpCode.Code} - {sdpCode.Name}",
             DistributionItems = distributions
         };
     }

@@ -94,9 +94,9 @@ public class ContentTemplateService : IContentTemplateService
     private async Task EnsureTemplateNameUniqueAsync(string name, Guid userId, Guid? currentId = null)
     {
         var normalized = name.Trim();
-        var exists = await _uow.ContentTemplates.FirstOrDefaultAsync(x => x.UserId == userId && x.Name == normalized);
+        var duplicate = await _uow.ContentTemplates.FirstOrDefaultAsync(x => x.UserId == userId && x.Name == normalized);
         // A match with the same id is the record being updated, not a duplicate.
-        if (exists is not null && exists.Id != currentId)
+        if (duplicate is not null && duplicate.Id != currentId)
             throw new InvalidOperationException("Aynı isimde içerik şablonu zaten var.");
     }
 

@@ -112,24 +112,24 @@ public class DocumentArtifactService : IDocumentArtifactService
     private static string Render(Document document, IReadOnlyList<DocumentSignatory> signatories,
         IReadOnlyList<DocumentAttachment> attachments, DocumentArtifactKind kind, DateTime frozenAt)
     {
-        static string E(string? value) => WebUtility.HtmlEncode(value ?? string.Empty);
+        static string Encode(string? value) => WebUtility.HtmlEncode(value ?? string.Empty);
         var html = new StringBuilder();
         html.Append("<!DOCTYPE html><html lang=\"tr\"><head><meta charset=\"utf-8\"><title>")
-            .Append(E(document.Title)).Append("</title></head><body>");
-        html.Append("<header><p>Sayı: ").Append(E(document.DocumentNumber)).Append("</p>");
+            .Append(Encode(document.Title)).Append("</title></head><body>");
+        html.Append("<header><p>Sayı: ").Append(Encode(document.DocumentNumber)).Append("</p>");
         if (document.DocumentDate is { } date)
             html.Append("<p>Tarih: ").Append(date.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)).Append("</p>");
-        html.Append("<p>Konu: ").Append(E(document.Subject)).Append("</p>");
+        html.Append("<p>Konu: ").Append(Encode(document.Subject)).Append("</p>");
         if (!string.IsNullOrWhiteSpace(document.RecipientText))
-            html.Append("<p>").Append(E(document.RecipientText)).Append("</p>");
+            html.Append("<p>").Append(Encode(document.RecipientText)).Append("</p>");
         html.Append("</header><main>").Append(document.Content).Append("</main>");
         if (signatories.Count > 0)
         {
             html.Append("<section class=\"signatories\"><ol>");
             foreach (var signatory in signatories)
             {
-                html.Append("<li>").Append(E(signatory.ActedByFullName ?? signatory.TargetPositionSnapshot ?? signatory.UserId.ToString()))
-                    .Append(" — ").Append(E(signatory.SignatoryType.ToString())).Append(" / ").Append(E(signatory.Status.ToString()));
+                html.Append("<li>").Append(Encode(signatory.ActedByFullName ?? signatory.TargetPositionSnapshot ?? signatory.UserId.ToString()))
+                    .Append(" — ").Append(Encode(signatory.SignatoryType.ToString())).Append(" / ").Append(Encode(signatory.Status.ToString()));
                 if (signatory.ActionDate is { } actionDate)
                     html.Append(" (").Append(actionDate.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture)).Append(')');
                 html.Append("</li>");
@@ -140,10 +140,10 @@ public class DocumentArtifactService : IDocumentArtifactService
         {
             html.Append("<section class=\"attachments\"><p>Ekler:</p><ol>");
             foreach (var attachment in attachments)
-                html.Append("<li>").Append(E(attachment.FileName)).Append("</li>");
+                html.Append("<li>").Append(Encode(attachment.FileName)).Append("</li>");
             html.Append("</ol></section>");
         }
-        html.Append("<footer><p>").Append(E(kind.ToString())).Append(" · ").Append(frozenAt.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture))
+        html.Append("<footer><p>").Append(Encode(kind.ToString())).Append(" · ").Append(frozenAt.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture))
             .Append(" · r").Append(document.VersionNo).Append("</p></footer></body></html>");
         return html.ToString();
     }

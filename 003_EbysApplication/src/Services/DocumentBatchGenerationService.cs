@@ -57,7 +57,7 @@ public class DocumentBatchGenerationService : IDocumentBatchGenerationService
             try
             {
                 var content = ReplacePlaceholders(request.Content, placeholders, variables, rowIndex);
-                var createDto = CreateDocument(request, title, content);
+                var createDto = BuildCreateDocumentDto(request, title, content);
                 var document = await _documentService.SaveDraftAsync(createDto, ownerUserId, performedBy);
                 createdCount++;
 
@@ -110,7 +110,7 @@ public class DocumentBatchGenerationService : IDocumentBatchGenerationService
         return new BulkDocumentGenerateResultDto(rowCount, createdCount, sentCount, failedCount, items);
     }
 
-    private CreateDocumentDto CreateDocument(BulkDocumentGenerateRequestDto request, BulkDocumentTitleInputDto title, string content)
+    private CreateDocumentDto BuildCreateDocumentDto(BulkDocumentGenerateRequestDto request, BulkDocumentTitleInputDto title, string content)
         => new(
             request.DocumentType,
             request.ConfidentialityLevel,

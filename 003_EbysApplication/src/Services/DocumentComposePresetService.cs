@@ -119,7 +119,7 @@ public class DocumentComposePresetService : IDocumentComposePresetService
 
         foreach (var item in NormalizeDistributionItems(items))
         {
-            var entity = new DocumentComposePresetDistributionItem
+            await _uow.DocumentComposePresetDistributionItems.AddAsync(new DocumentComposePresetDistributionItem
             {
                 DocumentComposePresetId = presetId,
                 DistributionType = item.DistributionType,
@@ -128,8 +128,7 @@ public class DocumentComposePresetService : IDocumentComposePresetService
                 DisplayText = item.DisplayText,
                 Order = item.Order,
                 CreatedBy = updatedBy
-            };
-            await _uow.DocumentComposePresetDistributionItems.AddAsync(entity);
+            });
         }
 
         await _uow.SaveChangesAsync();

@@ -49,9 +49,9 @@ public class DocumentDeadlineNotificationService : IDocumentDeadlineNotification
             {
                 // A stored notification for this document, user and kind stops repeat emails on
                 // later runs.
-                var alreadySent = await _uow.DocumentDeadlineNotifications.FirstOrDefaultAsync(x =>
+                var existingNotification = await _uow.DocumentDeadlineNotifications.FirstOrDefaultAsync(x =>
                     x.DocumentId == document.Id && x.UserId == userId && x.ReminderKind == reminderKind.Value);
-                if (alreadySent is not null) continue;
+                if (existingNotification is not null) continue;
                 var user = await _uow.Users.GetByIdAsync(userId);
                 if (user is null || !user.IsActive || string.IsNullOrWhiteSpace(user.Email)) continue;
                 await _emailSender.SendAsync(new SendEmailMessageDto(

@@ -184,8 +184,8 @@ namespace Ebys.Application.Services
                 docs = docs.Where(doc =>
                     MatchesQuery(doc,
                         term,
-                        searchIndexMap.TryGetValue(doc.Id, out var idx) ? idx : null,
-                        metadataSearchMap.TryGetValue(doc.Id, out var mdRows) ? mdRows : null) ||
+                        searchIndexMap.TryGetValue(doc.Id, out var searchIndex) ? searchIndex : null,
+                        metadataSearchMap.TryGetValue(doc.Id, out var metadataItems) ? metadataItems : null) ||
                     (versionMap.TryGetValue(doc.Id, out var versions) && versions.Any(x => VersionContains(x, term)))).ToList();
             }
 
@@ -221,13 +221,13 @@ namespace Ebys.Application.Services
                 for (var i = 0; i < orderedDocuments.Count; i++)
                 {
                     var doc = orderedDocuments[i];
-                    searchIndexMap.TryGetValue(doc.Id, out var idx);
-                    metadataSearchMap.TryGetValue(doc.Id, out var mdRows);
+                    searchIndexMap.TryGetValue(doc.Id, out var searchIndex);
+                    metadataSearchMap.TryGetValue(doc.Id, out var metadataItems);
                     // Result order matches orderedDocuments index for index, so position i pairs
                     // each DTO with its document to add the excerpt.
                     result[i] = result[i] with
                     {
-                        SearchMatchExcerpt = BuildSearchMatchExcerpt(doc, idx, mdRows, term)
+                        SearchMatchExcerpt = BuildSearchMatchExcerpt(doc, searchIndex, metadataItems, term)
                     };
                 }
             }
@@ -242,8 +242,8 @@ namespace Ebys.Application.Services
             var list = new List<DocumentDto>();
             foreach (var doc in documents)
             {
-                searchIndexMap.TryGetValue(doc.Id, out var idx);
-                list.Add(await MapToDto(doc, idx));
+                searchIndexMap.TryGetValue(doc.Id, out var searchIndex);
+                list.Add(await MapToDto(doc, searchIndex));
             }
 
             return list;
@@ -335,28 +335,28 @@ namespace Ebys.Application.Services
             {
                 // Signatory rows are consulted only for documents whose preparation mode is not
                 // physical.
-                var isSigner = await _uow.DocumentSignatories.FirstOrDefaultAsync(x =>
+                var signatory = await _uow.DocumentSignatories.FirstOrDefaultAsync(x =>
                     x.DocumentId == documentId
                     && (x.UserId == currentUserId || x.ActedByUserId == currentUserId)
                     && (!x.TargetUserPositionId.HasValue || !activePositionId.HasValue || x.TargetUserPositionId == activePositionId));
-                if (isSigner != null) return true;
+                if (signatory != null) return true;
             }
 
-            var isRouteUser = await _uow.DocumentRoutes.FirstOrDefaultAsync(x =>
+            var route = await _uow.DocumentRoutes.FirstOrDefaultAsync(x =>
                 x.DocumentId == documentId
                 && (x.TargetUserId == currentUserId || x.CreatedByUserId == currentUserId)
                 && (!x.TargetUserPositionId.HasValue || !activePositionId.HasValue || x.TargetUserPositionId == activePositionId));
-            if (isRouteUser != null) return true;
+            if (route != null) return true;
 
-            var isSignatureUser = await _uow.DocumentSignatures.FirstOrDefaultAsync(x =>
+            var signature = await _uow.DocumentSignatures.FirstOrDefaultAsync(x =>
                 x.DocumentId == documentId
                 && (x.UserId == currentUserId || x.ActingUserId == currentUserId)
                 && (!x.UserPositionId.HasValue || !activePositionId.HasValue || x.UserPositionId == activePositionId));
-            if (isSignatureUser != null) return true;
+            if (signature != null) return true;
             // Distribution recipients are matched by user only, with no position condition.
-            var isDistributionUser = await _uow.DocumentDistributions.FirstOrDefaultAsync(x =>
+            var distribution = await _uow.DocumentDistributions.FirstOrDefaultAsync(x =>
                 x.DocumentId == documentId && x.UserId == currentUserId);
-            return isDistributionUser != null;
+            return distribution != null;
         }
     }
 }

@@ -39,11 +39,11 @@ public class DocumentWorkflowScheduleService : IDocumentWorkflowScheduleService
 
         // At most one Pending schedule per document; Completed or Failed ones do not block a new
         // request.
-        var hasPendingSchedule = await _uow.DocumentDispatchSchedules.FirstOrDefaultAsync(x =>
+        var pendingSchedule = await _uow.DocumentDispatchSchedules.FirstOrDefaultAsync(x =>
             x.DocumentId == documentId
             && x.Status == DocumentDispatchScheduleStatus.Pending);
 
-        if (hasPendingSchedule is not null)
+        if (pendingSchedule is not null)
             throw new InvalidOperationException("Bu belge için zaten bekleyen bir planlı gönderim var.");
 
         await _uow.DocumentDispatchSchedules.AddAsync(new DocumentDispatchSchedule

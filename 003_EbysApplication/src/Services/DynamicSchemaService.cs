@@ -164,11 +164,11 @@ public class DynamicSchemaService : IDynamicSchemaService
 
         // Each check runs only if the previous one found nothing, so at most three queries run and
         // the first hit short-circuits the rest.
-        var inUseDocument = (await _uow.DocumentMetadataValues.FindAsync(x => x.FieldId == id)).Any();
-        var inUseFolder = inUseDocument || (await _uow.ArchiveFolderMetadataValues.FindAsync(x => x.FieldId == id)).Any();
-        var inUseArchiveDocument = inUseFolder || (await _uow.ArchiveDocumentMetadataValues.FindAsync(x => x.FieldId == id)).Any();
+        var usedByDocuments = (await _uow.DocumentMetadataValues.FindAsync(x => x.FieldId == id)).Any();
+        var usedByDocumentsOrFolders = usedByDocuments || (await _uow.ArchiveFolderMetadataValues.FindAsync(x => x.FieldId == id)).Any();
+        var inUse = usedByDocumentsOrFolders || (await _uow.ArchiveDocumentMetadataValues.FindAsync(x => x.FieldId == id)).Any();
 
-        if (inUseArchiveDocument)
+        if (inUse)
             throw new InvalidOperationException("Bu alana ait metadata kayıtları bulunduğu için silinemez.");
 
         entity.UpdatedBy = deletedBy;

@@ -2,7 +2,7 @@ using Ebys.Application.DTOs;
 
 namespace Ebys.Application.Services;
 
-/// <summary>Patch 8: arsiv belgesinin ekleme/goruntuleme pipeline'i. Iki ekleme yolu: elle (CreateAsync) ve eBYS final belgesi linkle (LinkEbysAsync).</summary>
+/// <summary>Arsiv belgesinin ekleme/goruntuleme pipeline'i. Iki ekleme yolu: elle (CreateAsync) ve eBYS final belgesi linkle (LinkEbysAsync).</summary>
 public interface IArchiveDocumentService
 {
     Task<ArchiveDocumentDto> GetAsync(Guid id, Guid userId, bool canViewAllEbys = false);

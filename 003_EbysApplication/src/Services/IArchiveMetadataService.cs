@@ -2,7 +2,7 @@ using Ebys.Application.DTOs;
 
 namespace Ebys.Application.Services;
 
-/// <summary>Patch 6: folder editor composition + container/document metadata persistence.</summary>
+/// <summary>Folder editor composition + container/document metadata persistence.</summary>
 public interface IArchiveMetadataService
 {
     /// <summary>

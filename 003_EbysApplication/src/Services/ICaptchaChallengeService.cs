@@ -2,7 +2,7 @@ using Ebys.Application.DTOs;
 
 namespace Ebys.Application.Services;
 
-/// <summary>Giris matematik dogrulamasi icin imzali meydan okuma uretimi/dogrulamasi (4.3.5.7 K-3).</summary>
+/// <summary>Giris matematik dogrulamasi icin imzali meydan okuma uretimi/dogrulamasi.</summary>
 public interface ICaptchaChallengeService
 {
     /// <summary>

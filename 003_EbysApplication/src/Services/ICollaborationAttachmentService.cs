@@ -2,7 +2,7 @@ using Ebys.Application.DTOs;
 
 namespace Ebys.Application.Services;
 
-/// <summary>Mesaj/Gorev eki (MessageAttachment/TaskAttachment) icin indirme servisi (4.3.5.10 K9).</summary>
+/// <summary>Mesaj/Gorev eki (CollaborationAttachment) icin indirme servisi.</summary>
 public interface ICollaborationAttachmentService
 {
     /// <summary>

@@ -2,7 +2,7 @@ using Ebys.Application.DTOs;
 
 namespace Ebys.Application.Services;
 
-/// <summary>Kurumsal dizin arama (4.3.5.9 O-21).</summary>
+/// <summary>Kurumsal dizin arama.</summary>
 public interface ICorporateDirectoryService
 {
     /// <summary>

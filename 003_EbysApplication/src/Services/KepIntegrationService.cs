@@ -149,10 +149,8 @@ public class KepIntegrationService : IKepIntegrationService
     /// </summary>
     private async Task<DocumentArtifact?> FindPackageAsync(Guid documentId)
     {
-        var artifacts = (await _uow.DocumentArtifacts.FindAsync(x => x.DocumentId == documentId))
+        return (await _uow.DocumentArtifacts.FindAsync(x => x.DocumentId == documentId))
             .Where(x => x.ArtifactKind is not (DocumentArtifactKind.Rejected or DocumentArtifactKind.Cancelled) && x.FileContent.Length > 0)
-            .ToList();
-        return artifacts
             .OrderByDescending(x => x.ArtifactKind == DocumentArtifactKind.SignedEypPackage)
             .ThenByDescending(x => x.RevisionNumber)
             .ThenByDescending(x => x.FrozenAt)
