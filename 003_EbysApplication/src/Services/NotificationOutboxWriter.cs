@@ -14,9 +14,8 @@ public static class NotificationOutboxWriter
         var now = DateTime.UtcNow;
         // A session counts as active only if unrevoked and before both its idle and absolute
         // expiry; one desktop row is queued however many such sessions exist.
-        var agent = await uow.HelperDesktopSessions.FindAsync(x =>
-            x.UserId == notification.UserId && x.RevokedAtUtc == null && x.IdleExpiresAtUtc > now && x.AbsoluteExpiresAtUtc > now);
-        if (agent.Any())
+        if ((await uow.HelperDesktopSessions.FindAsync(x =>
+            x.UserId == notification.UserId && x.RevokedAtUtc == null && x.IdleExpiresAtUtc > now && x.AbsoluteExpiresAtUtc > now)).Any())
         {
             await uow.DesktopNotificationOutbox.AddAsync(new DesktopNotificationOutbox
             {

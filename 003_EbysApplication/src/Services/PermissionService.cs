@@ -89,26 +89,26 @@ public class PermissionService : IPermissionService
         // Position roles count only for assignments active now: Active status, started, and
         // open-ended or ending later.
         var now = DateTime.UtcNow;
-        var positionIds = (await _uow.UserPositions.FindAsync(x =>
+        var activeUserPositionIds = (await _uow.UserPositions.FindAsync(x =>
                 x.UserId == userId && !x.IsDeleted
                 && x.Status == UserPositionStatus.Active
                 && x.StartAtUtc <= now
                 && (x.EndAtUtc == null || x.EndAtUtc > now)))
             .Select(x => x.Id)
             .ToList();
-        if (positionIds.Count > 0)
+        if (activeUserPositionIds.Count > 0)
         {
-            foreach (var positionRole in await _uow.UserPositionRoles.FindAsync(x => positionIds.Contains(x.UserPositionId) && !x.IsDeleted))
+            foreach (var positionRole in await _uow.UserPositionRoles.FindAsync(x => activeUserPositionIds.Contains(x.UserPositionId) && !x.IsDeleted))
                 roleIds.Add(positionRole.RoleId);
         }
 
         if (roleIds.Count == 0)
             return result;
 
-        var roles = (await _uow.Roles.FindAsync(x => roleIds.Contains(x.Id) && !x.IsDeleted))
+        var activeRoleIds = (await _uow.Roles.FindAsync(x => roleIds.Contains(x.Id) && !x.IsDeleted))
             .Select(x => x.Id)
             .ToList();
-        var permissionIds = (await _uow.RolePermissions.FindAsync(x => roles.Contains(x.RoleId) && !x.IsDeleted))
+        var permissionIds = (await _uow.RolePermissions.FindAsync(x => activeRoleIds.Contains(x.RoleId) && !x.IsDeleted))
             .Select(x => x.PermissionId)
             .Distinct()
             .ToList();

@@ -89,8 +89,8 @@ public class PositionService : IPositionService
 
         // Second guard: even with no users assigned, a position tied into the organization
         // structure cannot be removed.
-        var organizations = await _uow.OrganizationPositions.FindAsync(item => item.PositionId == id);
-        if (organizations.Any())
+        var organizationPositions = await _uow.OrganizationPositions.FindAsync(item => item.PositionId == id);
+        if (organizationPositions.Any())
             throw new InvalidOperationException("Organizasyon pozisyonlarında kullanılan bir pozisyon silinemez.");
 
         // Records the deleting user on the row before it is removed.

@@ -127,11 +127,11 @@ public class RoleService : IRoleService
             throw new InvalidOperationException("Sistem rolleri silinemez.");
         }
 
-        var userRoleCount = (await _uow.UserRoles.FindAsync(x => x.RoleId == id)).Any();
+        var hasUserAssignments = (await _uow.UserRoles.FindAsync(x => x.RoleId == id)).Any();
         // The position lookup runs only when no direct user assignment was found. One hit is
         // enough to refuse the delete.
-        var positionRoleCount = !userRoleCount && (await _uow.UserPositionRoles.FindAsync(x => x.RoleId == id)).Any();
-        if (userRoleCount || positionRoleCount)
+        var hasPositionAssignments = !hasUserAssignments && (await _uow.UserPositionRoles.FindAsync(x => x.RoleId == id)).Any();
+        if (hasUserAssignments || hasPositionAssignments)
         {
             throw new InvalidOperationException("Kullanıcılara atanmış rol silinemez.");
         }

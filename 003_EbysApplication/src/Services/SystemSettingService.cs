@@ -228,20 +228,20 @@ public class SystemSettingService : ISystemSettingService
         var properties = owner.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(x => x.CanRead && x.CanWrite && x.GetIndexParameters().Length == 0)
             .ToList();
-        var flagNames = properties
+        var flagPropertiesByName = properties
             .Where(x => x.PropertyType == typeof(bool) && x.Name.StartsWith("Has", StringComparison.Ordinal) && x.Name.EndsWith("Configured", StringComparison.Ordinal))
             .ToDictionary(x => x.Name);
 
         foreach (var property in properties)
         {
-            if (flagNames.ContainsKey(property.Name))
+            if (flagPropertiesByName.ContainsKey(property.Name))
                 continue;
 
             var key = $"{prefix}.{property.Name}";
             if (IsSimple(property.PropertyType) || IsList(property.PropertyType))
             {
                 var flag = property.PropertyType == typeof(string)
-                    ? flagNames.GetValueOrDefault($"Has{property.Name}Configured")
+                    ? flagPropertiesByName.GetValueOrDefault($"Has{property.Name}Configured")
                     : null;
                 slots.Add(new Slot(key, owner, property, flag));
             }

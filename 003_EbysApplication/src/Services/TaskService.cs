@@ -160,8 +160,8 @@ public class TaskService : ITaskService
             // same slot finds the existing copy and creates nothing. Only the schedule is advanced
             // then.
             var occurrenceKey = $"{seriesId:N}:{occurrenceUtc:O}";
-            var exists = await _uow.WorkTasks.FirstOrDefaultAsync(x => x.OccurrenceKey == occurrenceKey);
-            if (exists is null)
+            var existingCopy = await _uow.WorkTasks.FirstOrDefaultAsync(x => x.OccurrenceKey == occurrenceKey);
+            if (existingCopy is null)
             {
                 // The copy keeps the original gap between creation and due date, shifted to the
                 // occurrence. For example, created on the 1st at 09:00 with the due date on the
@@ -303,13 +303,13 @@ public class TaskService : ITaskService
         }
     }
 
-    private async Task NotifyUsersAsync(IEnumerable<Guid> userIds, string subject, string body, Guid targetId, Guid actorId)
+    private async Task NotifyUsersAsync(IEnumerable<Guid> userIds, string subject, string body, Guid taskId, Guid actorId)
     {
         var users = await _uow.Users.FindAsync(x => userIds.Contains(x.Id));
         foreach (var user in users.Where(x => !string.IsNullOrWhiteSpace(x.Email)))
         {
             try { await _emailSender.SendAsync(new SendEmailMessageDto(user.Email, subject, body)); }
-            catch (Exception ex) { try { await _audit.LogAsync("TaskEmailFailed", "WorkTask", targetId, "Failure", actorId, null, "Görev e-postası gönderilemedi.", new { Error = ex.GetType().Name }); } catch { } }
+            catch (Exception ex) { try { await _audit.LogAsync("TaskEmailFailed", "WorkTask", taskId, "Failure", actorId, null, "Görev e-postası gönderilemedi.", new { Error = ex.GetType().Name }); } catch { } }
         }
     }
 

@@ -75,7 +75,7 @@ public sealed class TemplatePlaceholderParser : ITemplatePlaceholderParser
 
             result = result
                 .Remove(token.Index, token.Length)
-                .Insert(token.Index, string.Equals(replacement, null, StringComparison.Ordinal) ? string.Empty : replacement);
+                .Insert(token.Index, replacement ?? string.Empty);
             editStart = token.Index;
         }
 

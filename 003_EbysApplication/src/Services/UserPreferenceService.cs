@@ -69,10 +69,9 @@ public class UserPreferenceService : IUserPreferenceService
         var payload = JsonSerializer.Serialize(preferences, JsonOptions);
         if (setting == null)
         {
-            var key = BuildKey(userId);
             await _uow.SystemSettings.AddAsync(new SystemSetting
             {
-                Key = key,
+                Key = BuildKey(userId),
                 Value = payload,
                 Description = "Kullanıcı görünüm ve portal tercihleri",
                 Category = SettingCategory.System,
@@ -104,8 +103,7 @@ public class UserPreferenceService : IUserPreferenceService
 
         try
         {
-            var dto = JsonSerializer.Deserialize<UserPreferenceDto>(setting.Value, JsonOptions) ?? new UserPreferenceDto();
-            return Normalize(dto);
+            return Normalize(JsonSerializer.Deserialize<UserPreferenceDto>(setting.Value, JsonOptions) ?? new UserPreferenceDto());
         }
         catch
         {

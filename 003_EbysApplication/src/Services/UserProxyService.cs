@@ -16,7 +16,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         var startDate = NormalizeProxyDate(dto.StartDate);
         var endDate = NormalizeProxyDate(dto.EndDate);
 
-        // 1. Tarih validasyonu
+        // Tarih validasyonu
         if (startDate >= endDate)
             throw new InvalidOperationException("Bitiş tarihi başlangıç tarihinden sonra olmalıdır.");
 
@@ -25,11 +25,11 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         if (startDate < now.AddMinutes(-5))
             throw new InvalidOperationException("Başlangıç tarihi geçmişte olamaz.");
 
-        // 2. Kendine vekalet bırakma kontrolü
+        // Kendine vekalet bırakma kontrolü
         if (dto.DelegateeUserId == delegatorUserId)
             throw new InvalidOperationException("Kendinize vekalet bırakamazsınız.");
 
-        // 3. Kullanıcı kontrolleri
+        // Kullanıcı kontrolleri
         var delegator = await uow.Users.GetByIdAsync(delegatorUserId)
                         ?? throw new InvalidOperationException("Vekalet bırakan kullanıcı bulunamadı.");
 
@@ -49,7 +49,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         if (delegatedPosition == null || delegatedPosition.UserId != delegatorUserId || delegatedPosition.Status != UserPositionStatus.Active)
             throw new InvalidOperationException("Devredilecek aktif pozisyon bulunamadı.");
 
-        // 4. Çakışma kontrolü (sadece aktif/onay bekleyen kayıtlar)
+        // Çakışma kontrolü (sadece aktif/onay bekleyen kayıtlar)
         var existingProxies = await uow.UserProxies.FindAsync(p => 
             p.DelegatorUserId == delegatorUserId && !p.IsDeleted && p.EndDate > now);
         
@@ -62,7 +62,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         if (hasConflict)
             throw new InvalidOperationException("Bu tarih aralığında zaten aktif veya onay bekleyen bir vekalet kaydınız bulunmaktadır.");
 
-        // 5. Sistem ayarlarından vekalet sorumlusunu oku
+        // Sistem ayarlarından vekalet sorumlusunu oku
         var responsibleUserId = await GetProxyResponsibleUserIdAsync()
                                 ?? throw new InvalidOperationException("Sistem ayarlarında vekalet sorumlusu kullanıcı tanımlanmamış. Lütfen yöneticinize başvurun.");
 
@@ -81,7 +81,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         var startDateFormatted = FormatProxyDate(startDate);
         var endDateFormatted = FormatProxyDate(endDate);
 
-        // 7. Giden resmi yazı oluştur
+        // Giden resmi yazı oluştur
         var inboxAccessNote = dto.InboxAccessType == InboxAccessType.All
             ? "tüm gelen kutusu"
             : "vekalet başlangıcından sonra gelen evraklar";
@@ -127,7 +127,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
 
         await uow.Documents.AddAsync(approvalDocument);
 
-        // 8. İmza süreci oluştur (Sistem ayarındaki kullanıcı için)
+        // İmza süreci oluştur (Sistem ayarındaki kullanıcı için)
         var signatory = new DocumentSignatory
         {
             DocumentId = approvalDocument.Id,
@@ -150,7 +150,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
             signatory.TargetOrganizationPositionId = signatoryPosition.OrganizationPositionId;
         }
 
-        // 8. UserProxy kaydı oluştur (IsApproved = false)
+        // UserProxy kaydı oluştur (IsApproved = false)
         var proxy = new UserProxy
         {
             DelegatorUserId = delegatorUserId,
@@ -167,8 +167,8 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
 
         await uow.UserProxies.AddAsync(proxy);
 
-        // 9. Sorumluya bildirim gönder (Bekleyen Evraklarım listesine düşürmek için link gerekli)
-        var notifyResponsible = new Notification
+        // Sorumluya bildirim gönder (Bekleyen Evraklarım listesine düşürmek için link gerekli)
+        var responsibleNotification = new Notification
         {
             UserId = responsibleUserId,
             Title = "Vekalet Onay Talebi",
@@ -179,7 +179,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         };
         // The link points at the signatory record, so the responsible user lands on the item they
         // must sign.
-        await NotificationOutboxWriter.AddAsync(uow, notifyResponsible);
+        await NotificationOutboxWriter.AddAsync(uow, responsibleNotification);
 
         // Everything added above is saved in one call, so a failure leaves no partial request
         // behind.
@@ -329,8 +329,7 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
     /// </summary>
     private async Task<Guid?> GetProxyResponsibleUserIdAsync()
     {
-        var settings = await uow.SystemSettings.FindAsync(s => s.Key == ProxyResponsibleUserIdKey);
-        var setting = settings.FirstOrDefault();
+        var setting = (await uow.SystemSettings.FindAsync(s => s.Key == ProxyResponsibleUserIdKey)).FirstOrDefault();
         if (setting is null || string.IsNullOrWhiteSpace(setting.Value)) return null;
 
         return Guid.TryParse(setting.Value, out var id) ? id : null;
@@ -385,7 +384,6 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
     /// </summary>
     private static string FormatProxyDate(DateTime value)
     {
-        var normalized = NormalizeProxyDate(value);
-        return normalized.ToString("dd.MM.yyyy HH:mm");
+        return NormalizeProxyDate(value).ToString("dd.MM.yyyy HH:mm");
     }
 }

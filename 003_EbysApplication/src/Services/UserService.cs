@@ -35,8 +35,7 @@ public class UserService : IUserService
         var user = await _uow.Users.GetByIdAsync(id);
         if (user is null) return null;
 
-        var dtos = await MapUsersAsync(new List<User> { user });
-        return dtos.Single();
+        return (await MapUsersAsync(new List<User> { user })).Single();
     }
 
     public async Task<UserDto> CreateAsync(CreateUserDto dto, string createdBy)
@@ -82,8 +81,7 @@ public class UserService : IUserService
         // Cached permissions are dropped only after the commit, so a reload sees the new roles.
         await _permissionService.InvalidateUserPermissionsAsync(user.Id);
 
-        var created = await MapUsersAsync(new List<User> { user });
-        return created.Single();
+        return (await MapUsersAsync(new List<User> { user })).Single();
     }
 
     public async Task<UserDto> UpdateAsync(UpdateUserDto dto, string updatedBy)
@@ -112,10 +110,10 @@ public class UserService : IUserService
         _uow.Users.Update(user);
 
         // User roles are replaced, not merged. An empty RoleIds list removes every role.
-        var existingUrs = await _uow.UserRoles.FindAsync(ur => ur.UserId == user.Id);
-        foreach (var ur in existingUrs)
+        var existingUserRoles = await _uow.UserRoles.FindAsync(userRole => userRole.UserId == user.Id);
+        foreach (var userRole in existingUserRoles)
         {
-            _uow.UserRoles.Delete(ur);
+            _uow.UserRoles.Delete(userRole);
         }
 
         foreach (var roleId in dto.RoleIds.Distinct())
@@ -133,8 +131,7 @@ public class UserService : IUserService
         await _uow.SaveChangesAsync();
         await _permissionService.InvalidateUserPermissionsAsync(user.Id);
 
-        var updated = await MapUsersAsync(new List<User> { user });
-        return updated.Single();
+        return (await MapUsersAsync(new List<User> { user })).Single();
     }
 
     public async Task ChangePasswordAsync(ChangeUserPasswordDto dto, string updatedBy)
@@ -260,11 +257,11 @@ public class UserService : IUserService
         if (requestedRoleIds.Count == 0)
             return;
 
-        var existingRoles = (await _uow.Roles.GetAllAsync())
+        var existingRoleIds = (await _uow.Roles.GetAllAsync())
             .Select(x => x.Id)
             .ToHashSet();
 
-        if (requestedRoleIds.Any(x => !existingRoles.Contains(x)))
+        if (requestedRoleIds.Any(x => !existingRoleIds.Contains(x)))
             throw new InvalidOperationException("Seçilen rollerden biri bulunamadı.");
     }
 

@@ -171,10 +171,8 @@ namespace Ebys.Application.Services
             if (doc.Status is not (DocumentStatus.Draft or DocumentStatus.Withdrawn))
                 throw new InvalidOperationException("Sadece taslak veya geri çekilen gelen evraklar havale edilebilir.");
 
-            var routes = await _uow.DocumentRoutes
-                .FindAsync(x => x.DocumentId == documentId && x.ParentRouteId == null);
-
-            var routeList = routes.ToList();
+            var routeList = (await _uow.DocumentRoutes
+                .FindAsync(x => x.DocumentId == documentId && x.ParentRouteId == null)).ToList();
             if (!routeList.Any())
                 throw new InvalidOperationException("Kaydet ve havale etmeden önce en az bir birim veya kullanıcı seçmelisiniz.");
 
@@ -419,11 +417,11 @@ namespace Ebys.Application.Services
             // The step may act only once every earlier signatory has approved. Rejected or
             // still-pending predecessors also block it, so the chain stays strictly ordered by
             // Order.
-            var hasPrevious = allSignatories.Any(s =>
+            var hasUnapprovedPredecessor = allSignatories.Any(s =>
                 s.Order < signatory.Order &&
                 s.Status != SignatoryStatus.Approved);
 
-            if (hasPrevious)
+            if (hasUnapprovedPredecessor)
                 throw new InvalidOperationException("Henüz sıranız gelmedi.");
 
             // Checked after the turn check, so someone who is out of turn is told that first.
@@ -459,21 +457,21 @@ namespace Ebys.Application.Services
 
                 // The remaining steps are renumbered from 1 so Order stays contiguous after the
                 // deletion. For example, orders 1,2,3,4 with step 2 removed become 1,2,3.
-                var activeSignatories = allSignatories.Where(s => s.Id != signatory.Id).OrderBy(s => s.Order).ToList();
-                for (var i = 0; i < activeSignatories.Count; i++)
+                var remainingSignatories = allSignatories.Where(s => s.Id != signatory.Id).OrderBy(s => s.Order).ToList();
+                for (var i = 0; i < remainingSignatories.Count; i++)
                 {
-                    activeSignatories[i].Order = i + 1;
-                    activeSignatories[i].UpdatedBy = performedBy;
-                    _uow.DocumentSignatories.Update(activeSignatories[i]);
+                    remainingSignatories[i].Order = i + 1;
+                    remainingSignatories[i].UpdatedBy = performedBy;
+                    _uow.DocumentSignatories.Update(remainingSignatories[i]);
                 }
 
                 // This picks the pending step whose predecessors are all approved, which is the
                 // step now due. It is null when an earlier step is rejected or still pending. In
                 // that case nobody is notified.
-                var nextPending = activeSignatories
+                var nextPending = remainingSignatories
                     .Where(s => s.Status == SignatoryStatus.Pending)
                     .OrderBy(s => s.Order)
-                    .FirstOrDefault(s => !activeSignatories.Any(p => p.Order < s.Order && p.Status != SignatoryStatus.Approved));
+                    .FirstOrDefault(s => !remainingSignatories.Any(p => p.Order < s.Order && p.Status != SignatoryStatus.Approved));
 
                 if (nextPending != null)
                 {
