@@ -53,7 +53,7 @@ public sealed class KepProviderFolder : IKepProvider
         var boundary = "=_" + messageId;
         var domain = sender[(sender.IndexOf('@') + 1)..];
         var packageName = request.EypPackageId + ".eyp";
-        var mime = new StringBuilder()
+        return new StringBuilder()
             .Append("From: ").Append(sender).Append("\r\n")
             .Append("To: ").Append(request.Recipient.Trim()).Append("\r\n")
             .Append("Subject: =?utf-8?B?").Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(request.Subject ?? string.Empty))).Append("?=\r\n")
@@ -69,7 +69,7 @@ public sealed class KepProviderFolder : IKepProvider
             .Append("Content-Transfer-Encoding: base64\r\n")
             .Append("Content-Disposition: attachment; filename=\"").Append(packageName).Append("\"\r\n\r\n")
             .Append(Convert.ToBase64String(request.EypPackage, Base64FormattingOptions.InsertLineBreaks)).Append("\r\n")
-            .Append("--").Append(boundary).Append("--\r\n");
-        return mime.ToString();
+            .Append("--").Append(boundary).Append("--\r\n")
+            .ToString();
     }
 }

@@ -258,19 +258,6 @@ public class EbysDbContext : DbContext
         // One counter per year and prefix: the number service's upsert relies on this key.
         modelBuilder.Entity<DocumentNumberCounter>()
             .HasIndex(x => new { x.Year, x.Prefix }).IsUnique();
-
-        // The columns the import store reads; they bind to the entity's properties of the same
-        // name and type where it has them.
-        modelBuilder.Entity<HelperDesktopImportFile>(b =>
-        {
-            b.Property<string>(HelperDesktopImportFileColumns.FileName);
-            b.Property<string>(HelperDesktopImportFileColumns.FileExtension);
-            b.Property<string>(HelperDesktopImportFileColumns.ContentType);
-            b.Property<long>(HelperDesktopImportFileColumns.FileSizeBytes);
-            b.Property<int>(HelperDesktopImportFileColumns.Order);
-            b.Property<byte[]>(HelperDesktopImportFileColumns.Content);
-            b.Property<string>(HelperDesktopImportFileColumns.ContentSha256);
-        });
     }
 
     public override int SaveChanges(bool acceptAllChangesOnSuccess)
@@ -302,18 +289,4 @@ public class EbysDbContext : DbContext
                 entry.Property(RowVersionName).CurrentValue = Guid.NewGuid().ToByteArray();
         }
     }
-}
-
-/// <summary>
-/// Column names of an imported helper-desktop file, as the import store reads them.
-/// </summary>
-internal static class HelperDesktopImportFileColumns
-{
-    public const string FileName = "FileName";
-    public const string FileExtension = "FileExtension";
-    public const string ContentType = "ContentType";
-    public const string FileSizeBytes = "FileSizeBytes";
-    public const string Order = "Order";
-    public const string Content = "Content";
-    public const string ContentSha256 = "ContentSha256";
 }

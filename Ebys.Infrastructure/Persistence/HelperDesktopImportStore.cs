@@ -1,7 +1,6 @@
 using Ebys.Domain.Entities;
 using Ebys.Domain.Interfaces;
 using Microsoft.EntityFrameworkCore;
-using C = Ebys.Infrastructure.Persistence.HelperDesktopImportFileColumns;
 
 namespace Ebys.Infrastructure.Persistence;
 
@@ -46,15 +45,15 @@ public sealed class HelperDesktopImportStore : IHelperDesktopImportStore
         var files = await Matching(batchId, userId, action)
             .SelectMany(b => b.Files)
             .Where(f => !f.IsDeleted)
-            .OrderBy(f => EF.Property<int>(f, C.Order))
+            .OrderBy(f => f.Order)
             .Select(f => new HelperDesktopImportFileMetadataSnapshot(
                 f.Id,
-                EF.Property<string>(f, C.FileName) ?? string.Empty,
-                EF.Property<string>(f, C.FileExtension) ?? string.Empty,
-                EF.Property<string>(f, C.ContentType) ?? string.Empty,
-                EF.Property<long>(f, C.FileSizeBytes),
-                EF.Property<int>(f, C.Order),
-                EF.Property<string>(f, C.ContentSha256) ?? string.Empty))
+                f.FileName ?? string.Empty,
+                f.FileExtension ?? string.Empty,
+                f.ContentType ?? string.Empty,
+                f.FileSizeBytes,
+                f.Order,
+                f.ContentSha256 ?? string.Empty))
             .ToListAsync(cancellationToken);
 
         return new HelperDesktopImportBatchSnapshot(batch.Id, batch.UserId, batch.Action, batch.ExpiresAtUtc, files);
@@ -72,13 +71,13 @@ public sealed class HelperDesktopImportStore : IHelperDesktopImportStore
                 b.Id,
                 b.UserId,
                 b.Action,
-                EF.Property<string>(f, C.FileName) ?? string.Empty,
-                EF.Property<string>(f, C.FileExtension) ?? string.Empty,
-                EF.Property<string>(f, C.ContentType) ?? string.Empty,
-                EF.Property<long>(f, C.FileSizeBytes),
-                EF.Property<int>(f, C.Order),
-                EF.Property<byte[]>(f, C.Content) ?? Array.Empty<byte>(),
-                EF.Property<string>(f, C.ContentSha256) ?? string.Empty))
+                f.FileName ?? string.Empty,
+                f.FileExtension ?? string.Empty,
+                f.ContentType ?? string.Empty,
+                f.FileSizeBytes,
+                f.Order,
+                f.Content ?? Array.Empty<byte>(),
+                f.ContentSha256 ?? string.Empty))
             .FirstOrDefaultAsync(cancellationToken);
 
     public async Task<bool> TryConsumeAsync(

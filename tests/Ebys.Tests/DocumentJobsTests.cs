@@ -30,13 +30,13 @@ public class DocumentJobsTests : IDisposable
         using (var scope = _host.Scope(owner.UserId))
             await scope.Get<IWorkflowService>().SendForApprovalAsync(draft.Id, "ayse");
         var turkey = TimeZoneInfo.FindSystemTimeZoneById("Europe/Istanbul");
-        var eightOClock = TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(deadline.AddHours(8).AddMinutes(15), DateTimeKind.Unspecified), turkey);
+        var reminderTimeUtc = TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(deadline.AddHours(8).AddMinutes(15), DateTimeKind.Unspecified), turkey);
 
         using var job = _host.Scope();
         var notifier = job.Get<IDocumentDeadlineNotificationService>();
-        Assert.Equal(0, await notifier.ProcessAsync(eightOClock.AddHours(2)));
-        Assert.Equal(1, await notifier.ProcessAsync(eightOClock));
-        Assert.Equal(0, await notifier.ProcessAsync(eightOClock.AddMinutes(10)));
+        Assert.Equal(0, await notifier.ProcessAsync(reminderTimeUtc.AddHours(2)));
+        Assert.Equal(1, await notifier.ProcessAsync(reminderTimeUtc));
+        Assert.Equal(0, await notifier.ProcessAsync(reminderTimeUtc.AddMinutes(10)));
 
         var sent = Assert.Single(await job.Get<IUnitOfWork>().DocumentDeadlineNotifications.GetAllAsync());
         Assert.Equal((draft.Id, signer.UserId, DeadlineReminderKind.OnDeadline), (sent.DocumentId, sent.UserId, sent.ReminderKind));
