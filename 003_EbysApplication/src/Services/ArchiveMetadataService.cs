@@ -167,10 +167,10 @@ public sealed class ArchiveMetadataService : IArchiveMetadataService
             throw new InvalidOperationException("Aynı düzeyde bu klasör kodu zaten kullanılıyor.");
         // This check only catches a wholly empty submission while a required field has no stored
         // value; per-field required rules are enforced by the engine below.
-        var storedFieldIds = (await _uow.ArchiveFolderMetadataValues
-            .FindAsync(x => x.FolderId == folderId)).Select(x => x.FieldId).ToHashSet();
+        var existing = (await _uow.ArchiveFolderMetadataValues
+            .FindAsync(x => x.FolderId == folderId)).ToDictionary(x => x.FieldId);
         if (dto.Values.Count == 0
-            && editor.Fields.Any(x => x.Definition.IsRequired && !storedFieldIds.Contains(x.Id)))
+            && editor.Fields.Any(x => x.Definition.IsRequired && !existing.ContainsKey(x.Id)))
             throw new InvalidOperationException("Zorunlu üst veri alanlarını doldurunuz.");
         var values = new Dictionary<Guid, string>();
         // An empty value map leaves stored dynamic values untouched, so editing code, name and
@@ -205,8 +205,6 @@ public sealed class ArchiveMetadataService : IArchiveMetadataService
             folder.UpdatedBy = actor;
             folder.UpdatedDate = DateTime.UtcNow;
             _uow.ArchiveFolders.Update(folder);
-            var existing = (await _uow.ArchiveFolderMetadataValues
-                .FindAsync(x => x.FolderId == folderId)).ToDictionary(x => x.FieldId);
             foreach (var (id, json) in values)
             {
                 if (existing.TryGetValue(id, out var row))
