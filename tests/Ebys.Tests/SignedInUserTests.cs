@@ -1,10 +1,12 @@
 using System.Security.Claims;
 using Ebys.Application.DTOs;
+using Ebys.Application.InterfaceAdapters.Requests;
 using Ebys.Application.Services;
 using Ebys.Domain.Entities;
 using Ebys.Domain.Enums;
 using Ebys.Domain.Interfaces;
 using Ebys.Infrastructure.Persistence;
+using MediatR;
 
 namespace Ebys.Tests;
 
@@ -97,6 +99,19 @@ public class SignedInUserTests
             var uow = scope.Get<IUnitOfWork>();
             (await uow.UserProxies.GetByIdAsync(proxyId))!.EndDate = DateTime.Now.AddMinutes(-30);
             await uow.SaveChangesAsync();
+        }
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => SaveDraftAsync(host, org.B, owner: org.A, claims: proxyClaim));
+
+        // A proxy deleted while its dates are still open no longer acts for the delegator.
+        using (var scope = host.Scope(org.A))
+        {
+            var uow = scope.Get<IUnitOfWork>();
+            (await uow.UserProxies.GetByIdAsync(proxyId))!.EndDate = DateTime.Now.AddDays(1);
+            await uow.SaveChangesAsync();
+            await scope.Get<IMediator>().Send(new DeleteUserProxyCommand(proxyId, scope.Get<ClaimsPrincipal>()));
+            Assert.Empty(await scope.Get<IUserProxyService>().GetActiveProxiesForDelegateeAsync(org.B));
+            Assert.False((await scope.Get<IUserProxyService>().GetMyDelegationsAsync(org.A)).Single(x => x.Id == proxyId).IsActive);
+            Assert.Null(await scope.Get<IActivePositionService>().ResolveAsync(org.B, org.A, org.APrimary, proxyId, null));
         }
         await Assert.ThrowsAsync<UnauthorizedAccessException>(() => SaveDraftAsync(host, org.B, owner: org.A, claims: proxyClaim));
     }

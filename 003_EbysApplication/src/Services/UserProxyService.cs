@@ -192,9 +192,10 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
     {
         var now = DateTime.Now;
         // Both bounds are inclusive, so a delegation counts as active at exactly its start and end
-        // instants. Unapproved records never appear.
+        // instants. Unapproved or deactivated records never appear.
         var proxies = await uow.UserProxies.FindAsync(p =>
             p.DelegateeUserId == delegateeUserId &&
+            p.IsActive &&
             p.IsApproved &&
             p.StartDate <= now &&
             p.EndDate >= now);
@@ -345,8 +346,8 @@ public class UserProxyService(IUnitOfWork uow) : IUserProxyService
         var end = NormalizeProxyDate(proxy.EndDate);
         var now = DateTime.Now;
         // Same inclusive rule as the active-delegation query, applied to normalized dates.
-        // Unapproved records are never active.
-        var isCurrentlyActive = proxy.IsApproved && start <= now && end >= now;
+        // Unapproved or deactivated records are never active.
+        var isCurrentlyActive = proxy.IsActive && proxy.IsApproved && start <= now && end >= now;
 
         return new UserProxyListDto(
             proxy.Id,
