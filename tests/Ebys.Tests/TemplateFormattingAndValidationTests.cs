@@ -73,6 +73,9 @@ public class TemplateFormattingAndValidationTests
         Assert.NotEmpty(starters.GetAll());
         foreach (var starter in starters.GetAll())
             Assert.Empty(validation.Validate(starter.Fields, starter.LayoutJson, FormTemplateSourceMode.VisualLayout));
+        // The prepayment form's Turkish paragraph names the consultant, as its English one does.
+        var prepayment = scope.Get<ITemplateLayoutParser>().Parse(starters.GetByKey("prepayment")!.LayoutJson);
+        Assert.Contains("danisman", prepayment.Blocks.Single(x => x.Id == "turkish_text").Segments.Select(x => x.FieldKey));
     }
 
     [Fact]

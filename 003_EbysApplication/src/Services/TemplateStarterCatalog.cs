@@ -185,7 +185,7 @@ public sealed class TemplateStarterCatalog : ITemplateStarterCatalog
             LayoutTable("metadata", [38m, 62m], metadataRows),
             Spacer("space_1", 28),
             Rich("turkish_text",
-                [Value("faaliyet", "………………"),
+                [Value("danisman", "………………"),
                  Text(" LCF yıllık aktivite planı kapsamında ", italic: true),
                  Value("sozlesme_tarihi", "………………"),
                  Text(" tarihinde imzalanmış bulunan Danışmanlık Hizmet Alım Sözleşmesi kapsamında dernek ", italic: true),
