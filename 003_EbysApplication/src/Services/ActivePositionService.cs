@@ -55,9 +55,9 @@ public sealed class ActivePositionService : IActivePositionService
         {
             var proxy = await _uow.UserProxies.GetByIdAsync(proxyId.Value);
             // The proxy must link exactly this delegatee, delegator and delegated position, be
-            // active and approved, and be within its dates. EndDate is inclusive here, whereas a position's
-            // EndAtUtc is exclusive. Proxy dates are stored in local time (UserProxyService), so
-            // they are compared with the local clock.
+            // active and approved, and be within its dates. EndDate is inclusive here, whereas a
+            // position's EndAtUtc is exclusive. Proxy dates are stored in local time
+            // (UserProxyService), so they are compared with the local clock.
             var localNow = DateTime.Now;
             if (proxy == null || proxy.DelegateeUserId != realUserId || proxy.DelegatorUserId != effectiveUserId || proxy.DelegatedUserPositionId != position.Id || !proxy.IsActive || !proxy.IsApproved || proxy.StartDate > localNow || proxy.EndDate < localNow)
                 return null;

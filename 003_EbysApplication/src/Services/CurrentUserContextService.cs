@@ -82,12 +82,11 @@ public sealed class CurrentUserContextService : IUserActorService, IPositionCont
         var effectiveUser = realUser;
         if (proxyId is not null)
         {
-            // Only an approved proxy in its period, naming this user as delegatee, lets the user
-            // act for the delegator, and only in the delegated position when the proxy names one.
+            // Only an active, approved proxy in its period, naming this user as delegatee, lets the
+            // user act for the delegator, and only in the delegated position when the proxy names one.
             var proxy = (await _userProxyService.GetActiveProxiesForDelegateeAsync(realUserId))
                 .FirstOrDefault(x => x.ProxyId == proxyId);
-            var entity = proxy is null ? null : await _uow.UserProxies.GetByIdAsync(proxy.ProxyId);
-            if (proxy is null || entity is null || !entity.IsActive)
+            if (proxy is null)
                 throw new UnauthorizedAccessException("Seçilen vekalet aktif değil.");
             effectiveUser = await _uow.Users.GetByIdAsync(proxy.DelegatorUserId)
                 ?? throw new UnauthorizedAccessException("Vekalet bırakan kullanıcı bulunamadı.");
